@@ -7,7 +7,6 @@ using Sce.PlayStation.Core.Imaging;
 using Sce.PlayStation.Core.Input;
 using Sce.PlayStation.HighLevel.GameEngine2D;
 using Sce.PlayStation.HighLevel.GameEngine2D.Base;
-using Sce.PlayStation.HighLevel.GameEngine2D.Collision;
 
 
 namespace First
@@ -205,7 +204,7 @@ namespace First
     	/// Zones above 11 return 0 without touching the array. When set_it is true, num is stored
     	/// first and then returned.
     	/// </summary>
-    	public static int Zone_Status(int _zone, bool set_it, int num)
+    	public static int Zone_Status(int _zone, bool set_it = false, int num = 0)
     	{
     	    if (_zone > 11) return 0;
     	    if (set_it)

@@ -673,7 +673,7 @@ namespace First
 				{
 					sony.Kill(popup);
 					pause_mode = PAUSE_MODE.SKIP;
-					sony.Create(ID.SCREEN_MENU, "screen_menu.png");
+					sony.Create(Sony.SPRITE_SCREEN, "screen_menu.png");
 					sounds.Music_Load(0);
 					Menus.current_state = STATES.MAIN_MENU;
 					menus.Clear_Buttons(CLEAR.BOTH);
@@ -741,7 +741,7 @@ namespace First
 		{	
 			Scores.Set_Tutorial(Zone.current_zone, -1);
 			fonts.Clear();
-			sony.Create(ID.SCREEN_MENU, "screen_menu.png");
+			sony.Create(Sony.SPRITE_SCREEN, "screen_menu.png");
 			Menus.currently_selected_level = Zone.current_zone;
 			
 			//Get score
@@ -1659,7 +1659,7 @@ namespace First
 					item.boost = 1;
 					sony.Alpha(item.sprite, 0);
 					item.delay = DELAY_BEFORE_POWERUP;
-					if(next_powerup == POWERUPS.BADS) {
+					if(next_powerup == POWERUPS.BAD) {
 						Add(OBJECT_TYPE.BAD_WHEEL, (int)item.x, (int)item.y, colour);
 					}
 					else if(next_powerup == POWERUPS.ARROWS) {
@@ -1669,7 +1669,7 @@ namespace First
 						item.offset = Choose_Arrow(node, ref item.sprite2);
 						item.sprite2 = sony.Alpha(sony.Add(item.sprite2, (int)item.x, (int)item.y, 0), 0);
 					}
-					else if(next_powerup >= POWERUPS.TWO_WHEELS && next_powerup <= POWERUPS.FOUR_WHEELS) {
+					else if(next_powerup >= POWERUPS.TWO && next_powerup <= POWERUPS.FIVE) {
 						sounds.Play(26, 120, 0);
 						// Multi-hit wheels need one more tap than the powerup value and give a
 						// boost of the same size.

@@ -276,7 +276,7 @@ namespace First
                     continue;
 
                 // update the anims
-                if (Game.pause_mode == Game.PAUSE_MODE.RUNNING)
+                if (Game.pause_mode == PAUSE_MODE.UNPAUSED)
                 {
                     switch (sprites[a].anim_type)
                     {

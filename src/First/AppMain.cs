@@ -142,7 +142,7 @@ namespace First
             sounds.Music_Volume(Scores.music);
             Console.WriteLine("Initialize has completed");
             sprites.Blit ();
-            Online.TheOnline.Open ("http://scores.example/fuel/");
+            Online.TheOnline.Open (System.Environment.GetEnvironmentVariable("SCORES_SERVER") ?? "http://scores.example/fuel/");
     	}
 
 		/// <summary>

@@ -252,6 +252,9 @@ namespace Online
 				HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
 				// Each request uses its own connection rather than reusing a persistent one.
 				request.KeepAlive = false;
+				// Set before the request starts, since its callback may run at once on another
+				// thread and move the state on.
+				m_state = State.ISSUED;
 				IAsyncResult result = request.BeginGetResponse(
 						new AsyncCallback(transaction_completed), 
 						request);
@@ -264,8 +267,6 @@ namespace Online
 					request,
 					TRANSACTION_TIMEOUT_MS,
 					true);
-
-				m_state = State.ISSUED;
 			}
 			catch(Exception e)
 			{
@@ -295,6 +296,7 @@ namespace Online
 				}
 
                 Stream stream = response.GetResponseStream();
+				m_state = State.READING;
 				IAsyncResult result = stream.BeginRead(
 						m_readBuffer, 
 						0, 
@@ -308,8 +310,6 @@ namespace Online
 					stream,
 					TRANSACTION_TIMEOUT_MS,
 					true);
-
-				m_state = State.READING;
             }
 			catch (WebException e)
 			{

@@ -53,8 +53,7 @@ namespace Online
         }
 
         /// <summary>
-        /// Only a non-OK result reports an error; the banned field is parsed here but never copied
-        /// into m_banned, so banned stays false.
+        /// Only a non-OK result reports an error; the banned field is kept for TheOnline to read.
         /// </summary>
         protected sealed override void OnConcluded()
         {
@@ -64,6 +63,7 @@ namespace Online
 				try
 				{												
 					response parsedResponse = (response)serializer.Deserialize(responseXML);
+					m_banned = parsedResponse.banned != 0;
 					if( parsedResponse.result != (int)Errors.OK )
 					{
 						handleError( (Errors)parsedResponse.result, parsedResponse.error );

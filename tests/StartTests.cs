@@ -10,6 +10,8 @@ namespace First.Tests
 		public void First_start_goes_through_the_language_screen_to_the_main_menu_and_saves()
 		{
 			// The splash runs 200 frames; on a first start the language screen follows.
+			if (Menus.current_state != STATES.STARTUP)
+				Game_Run.Show(STATES.STARTUP);
 			Game_Run.Play(0, "wait 260");
 			Assert.Equal(STATES.LANGUAGE, Menus.current_state);
 			Assert.True(Menus.first_time_played);

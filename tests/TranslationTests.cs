@@ -31,7 +31,7 @@ namespace First.Tests
 		{
 			foreach (string file in Directory.GetFiles("/Application", "*.cs"))
 			{
-				foreach (Match key in Regex.Matches(File.ReadAllText(file), "#([A-Za-z0-9_]+)#"))
+				foreach (Match key in Regex.Matches(File.ReadAllText(file), "#([A-Za-z0-9_?]+)#"))
 				{
 					foreach (string language in Translation.languages)
 					{

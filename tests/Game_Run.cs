@@ -123,7 +123,7 @@ namespace First.Tests
 		{
 			Menus.current_state = state;
 			AppMain.Force_Redraw();
-			Play(2);
+			Play(8);
 		}
 	}
 

@@ -334,6 +334,7 @@ namespace First
 			clock_freeze = 0;
 			total_boosts = 0;
 			pairs = 1;
+			current_tutorial = TUTORIAL.NONE;
 			fonts.Centre(2, "#TOUCH_START#", 175, 1.0f, 0, 0xffffffff);
 			
 			//Show tutorial "touch pods"

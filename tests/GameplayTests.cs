@@ -34,9 +34,7 @@ namespace First.Tests
 			Assert.Equal(STATES.LEVEL_SELECT, Menus.current_state);
 
 			Play_Zone.Start(0);
-			Game_Run.Play(8, "press start");
-			Game_Run.Play(8, Game_Run.Tap(598, 520));
-			Game_Run.Play(8, Game_Run.Tap(598, 420));
+			Play_Zone.Quit();
 			Assert.Equal(STATES.MAIN_MENU, Menus.current_state);
 		}
 
@@ -59,9 +57,7 @@ namespace First.Tests
 			Assert.Equal(COLOURS.PINK, Play_Zone.Field<COLOURS>("current_colour"));
 			Game_Run.Play(2, "press l");
 			Assert.Equal(COLOURS.GREEN, Play_Zone.Field<COLOURS>("current_colour"));
-			Game_Run.Play(8, "press start");
-			Game_Run.Play(8, Game_Run.Tap(598, 520));
-			Game_Run.Play(8, Game_Run.Tap(598, 420));
+			Play_Zone.Quit();
 		}
 
 		[Fact]
@@ -193,9 +189,7 @@ namespace First.Tests
 			Assert.Equal(TUTORIAL.KEEP_COLLECTING, Play_Zone.Field<TUTORIAL>("current_tutorial"));
 
 			// Guidance off: no tutorial runs. The toggle shows for a completed zone only.
-			Game_Run.Play(8, "press start");
-			Game_Run.Play(8, Game_Run.Tap(598, 520));
-			Game_Run.Play(8, Game_Run.Tap(598, 420));
+			Play_Zone.Quit();
 			AppMain.zone[0].status = 2;
 			Menus.currently_selected_level = 0;
 			Game_Run.Show(STATES.LEVEL_SELECT);
@@ -205,9 +199,7 @@ namespace First.Tests
 			Play_Zone.Tap_Wheels();
 			Assert.Equal(TUTORIAL.NONE, Play_Zone.Field<TUTORIAL>("current_tutorial"));
 			Assert.Equal(-1, Scores.Get_Tutorial(0));
-			Game_Run.Play(8, "press start");
-			Game_Run.Play(8, Game_Run.Tap(598, 520));
-			Game_Run.Play(8, Game_Run.Tap(598, 420));
+			Play_Zone.Quit();
 			Game_Run.Show(STATES.LEVEL_SELECT);
 			Game_Run.Play(8, Game_Run.Tap(813, 561));
 			Assert.Equal(0, Scores.Get_Tutorial(0));

@@ -42,6 +42,14 @@ namespace First.Tests
 			Game_Run.Play(8, Game_Run.Tap(598, 360));
 		}
 
+		/// <summary>Pause, main menu, yes.</summary>
+		public static void Quit()
+		{
+			Game_Run.Play(8, "press start");
+			Game_Run.Play(8, Game_Run.Tap(598, 520));
+			Game_Run.Play(8, Game_Run.Tap(598, 420));
+		}
+
 		/// <summary>Taps every wheel node once.</summary>
 		public static void Tap_Wheels()
 		{

@@ -248,5 +248,31 @@ namespace First.Tests
 				Fresh_Progress();
 			}
 		}
+
+		[Fact]
+		public void A_multi_hit_wheel_takes_as_many_taps_as_its_number()
+		{
+			Fresh_Progress();
+			AppMain.zone[3].status = 1;
+			Play_Zone.Start(3);
+			Game_Object multi = null;
+			for (int i = 0; i < 60 && multi == null && Menus.current_state == STATES.PLAY; i++)
+			{
+				multi = Play_Zone.Objects(OBJECT_TYPE.WHEEL).Find(w => w.hits > 1);
+				if (multi == null)
+					Play_Zone.Tap_Wheels();
+			}
+			Assert.NotNull(multi);
+			// Zone 3's script brings a TWO wheel first: two taps, a boost of two.
+			Assert.Equal(2, multi.hits);
+			Assert.Equal(2f, multi.boost);
+			Game_Run.Play(12);
+			Game_Run.Play(0, Game_Run.Tap(multi.x, multi.y));
+			Assert.Equal(1, multi.hits);
+			Assert.Contains(multi, Play_Zone.Objects(OBJECT_TYPE.WHEEL));
+			Game_Run.Play(0, Game_Run.Tap(multi.x, multi.y));
+			Assert.DoesNotContain(multi, Play_Zone.Objects(OBJECT_TYPE.WHEEL));
+			Play_Zone.Quit();
+		}
 }
 }

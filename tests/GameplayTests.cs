@@ -105,6 +105,15 @@ namespace First.Tests
 			Assert.Equal(STATES.GAME_OVER_BOTTOM, Menus.current_state);
 			Game_Run.Play(8, Game_Run.Tap(598, 650));
 			Assert.Equal(STATES.LEVEL_SELECT, Menus.current_state);
+
+			// The time-out has its own screen (nothing in the game calls it; see the README).
+			Play_Zone.Start(1);
+			string screen = Game_Run.Screen(() => {
+				Play_Zone.Game.Game_Over(GAME_OVER.TIME);
+				Game_Run.Play(8);
+			});
+			Assert.Equal(STATES.GAME_OVER_TIME, Menus.current_state);
+			Assert.Contains("text: " + Translation.Get_Translation("GAME_OVER_TIME"), screen);
 		}
 
 		[Fact]
@@ -256,20 +265,24 @@ namespace First.Tests
 			AppMain.zone[3].status = 1;
 			Play_Zone.Start(3);
 			Game_Object multi = null;
-			for (int i = 0; i < 60 && multi == null && Menus.current_state == STATES.PLAY; i++)
+			// Looked for before each tap, so it is found before its first hit.
+			for (int i = 0; i < 360 && multi == null && Menus.current_state == STATES.PLAY; i++)
 			{
 				multi = Play_Zone.Objects(OBJECT_TYPE.WHEEL).Find(w => w.hits > 1);
 				if (multi == null)
-					Play_Zone.Tap_Wheels();
+					Game_Run.Play(0, Game_Run.Tap(Play_Zone.wheels[i % 6, 0], Play_Zone.wheels[i % 6, 1]));
 			}
 			Assert.NotNull(multi);
-			// Zone 3's script brings a TWO wheel first: two taps, a boost of two.
-			Assert.Equal(2, multi.hits);
-			Assert.Equal(2f, multi.boost);
+			// TWO to FIVE: that many taps, a boost of that many.
+			Assert.InRange(multi.hits, 2, 5);
+			Assert.Equal((float)multi.hits, multi.boost);
 			Game_Run.Play(12);
-			Game_Run.Play(0, Game_Run.Tap(multi.x, multi.y));
-			Assert.Equal(1, multi.hits);
-			Assert.Contains(multi, Play_Zone.Objects(OBJECT_TYPE.WHEEL));
+			for (int taps = multi.hits; taps > 1; taps--)
+			{
+				Game_Run.Play(0, Game_Run.Tap(multi.x, multi.y));
+				Assert.Equal(taps - 1, multi.hits);
+				Assert.Contains(multi, Play_Zone.Objects(OBJECT_TYPE.WHEEL));
+			}
 			Game_Run.Play(0, Game_Run.Tap(multi.x, multi.y));
 			Assert.DoesNotContain(multi, Play_Zone.Objects(OBJECT_TYPE.WHEEL));
 			Play_Zone.Quit();

@@ -102,11 +102,6 @@ namespace Sce.PlayStation.Core.Imaging
 			this.size = size;
 		}
 
-		public int Size
-		{
-			get { return size; }
-		}
-
 		public FontMetrics Metrics
 		{
 			get { return new FontMetrics { Height = size }; }
@@ -134,11 +129,6 @@ namespace Sce.PlayStation.Core.Imaging
 		public Image(ImageMode mode, ImageSize size, ImageColor color)
 		{
 			this.size = size;
-		}
-
-		public ImageSize Size
-		{
-			get { return size; }
 		}
 
 		public void DrawText(string text, ImageColor color, Font font, ImagePosition position)

@@ -60,7 +60,10 @@ namespace ScoreServer
 		public void Ban(string device)
 		{
 			lock (data_lock)
+			{
+				devices.Add(device);
 				banned.Add(device);
+			}
 		}
 
 		public void Stop()

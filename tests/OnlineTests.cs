@@ -69,6 +69,11 @@ namespace First.Tests
 			Game_Run.New_Server();
 			Name_Entry(4, 4000, "");
 			Assert.Equal("Player 1", Scores.Get_Ranked_Score(4, 0).name);
+
+			// Characters that mean something in a query stay part of the name.
+			Game_Run.New_Server();
+			Name_Entry(4, 4100, "Tom & Jerry=1");
+			Assert.Equal("Tom & Jerry=1", Scores.Get_Ranked_Score(4, 0).name);
 		}
 
 		[Fact]
@@ -162,23 +167,21 @@ namespace First.Tests
 			Game_Run.New_Server();
 		}
 
-		[Fact]
-		public void A_malformed_reply_is_an_error_retried_until_it_gives_up()
+		static GetScores Get_From(int expected_requests, params string[] replies)
 		{
-			string id = Game_Run.New_Server();
 			int port = Game_Run.Free_Port();
 			System.Net.HttpListener garbage = new System.Net.HttpListener();
 			garbage.Prefixes.Add("http://127.0.0.1:" + port + "/");
 			garbage.Start();
 			int requests = 0;
+			GetScores get = new GetScores(1, 0, 18);
 			new Thread(() => {
 				try
 				{
 					for (;;)
 					{
 						System.Net.HttpListenerContext context = garbage.GetContext();
-						requests++;
-						byte[] body = System.Text.Encoding.ASCII.GetBytes("<html>not a response");
+						byte[] body = System.Text.Encoding.ASCII.GetBytes(replies[System.Math.Min(requests++, replies.Length - 1)]);
 						context.Response.OutputStream.Write(body, 0, body.Length);
 						context.Response.Close();
 					}
@@ -191,19 +194,30 @@ namespace First.Tests
 			{
 				TheOnline.instance.serverPrefix = "http://127.0.0.1:" + port + "/";
 				TheOnline.instance.resetError();
-				GetScores get = new GetScores(1, 0, 18);
 				get.process();
 				Game_Run.Until(() => get.completed);
-				Assert.False(get.succeeded);
-				Assert.Equal(Errors.UNKNOWN, get.errorCode);
-				Assert.Equal(TheOnline.instance.maxRetries, requests);
-				Assert.Equal(id, TheOnline.instance.deviceID);
+				Assert.Equal(expected_requests, requests);
+				return get;
 			}
 			finally
 			{
 				garbage.Close();
 				TheOnline.instance.serverPrefix = Game_Run.prefix;
 			}
+		}
+
+		[Fact]
+		public void A_malformed_reply_is_an_error_retried_until_it_gives_up()
+		{
+			string id = Game_Run.New_Server();
+			GetScores get = Get_From(TheOnline.instance.maxRetries, "<html>not a response");
+			Assert.False(get.succeeded);
+			Assert.Equal(Errors.UNKNOWN, get.errorCode);
+			Assert.Equal(id, TheOnline.instance.deviceID);
+
+			// A retried request reads only its own reply.
+			get = Get_From(2, "<response><result>600</result></response>", "<response><result>0</result><highscores /></response>");
+			Assert.True(get.succeeded);
 		}
 
 		[Fact]
@@ -233,11 +247,26 @@ namespace First.Tests
 		public void Level_log_and_device_replacement_reach_their_services()
 		{
 			string id = Game_Run.New_Server();
+			// Times go with a decimal point whatever the device's number format.
+			System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+			System.Globalization.CultureInfo comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+			comma.NumberFormat.NumberDecimalSeparator = ",";
+			System.Globalization.CultureInfo.CurrentCulture = comma;
 			LevelLog log = new LevelLog(3, 12.5f);
-			log.process();
-			Game_Run.Until(() => log.completed);
+			PostHighScore post = new PostHighScore("Dave", 3, 77.5f, "EN");
+			try
+			{
+				log.process();
+				post.process();
+				Game_Run.Until(() => log.completed && post.completed);
+			}
+			finally
+			{
+				System.Globalization.CultureInfo.CurrentCulture = culture;
+			}
 			Assert.True(log.succeeded);
-			Assert.Single(Game_Run.server.logs);
+			Assert.Equal(new[] { "level=3 time=12.5 id=" + id }, Game_Run.server.logs);
+			Assert.Equal(77.5f, post.response.player.time);
 
 			TheOnline.instance.ReplaceDeviceID();
 			Game_Run.Until(() => TheOnline.instance.deviceID != id);

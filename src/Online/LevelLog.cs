@@ -59,9 +59,9 @@ namespace Online
 
 		protected override string postVars
 		{
-			// The time is formatted with the current culture, so some locales write a comma as the
-			// decimal separator.
-			get { return string.Format( "level={0}&time={1}&id={2}", m_level, m_time, TheOnline.instance.deviceID ); }
+			// The time is formatted with the invariant culture, so the decimal separator is always
+			// a point.
+			get { return string.Format( "level={0}&time={1}&id={2}", m_level, m_time.ToString(System.Globalization.CultureInfo.InvariantCulture), TheOnline.instance.deviceID ); }
 		}
 
 		/// <summary>

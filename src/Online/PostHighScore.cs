@@ -53,11 +53,11 @@ namespace Online
 		protected override string service { get { return "add_score.php"; } }
 
 		/// <summary>
-		/// The name and lang are placed in the form as they are, so a name holding "&amp;" or "="
-		/// changes the fields sent; time uses the current culture's number format.
+		/// The name and lang are URL-encoded, so a name holding "&amp;" or "=" stays one field;
+		/// time is written with the invariant culture's number format.
 		/// </summary>
 		protected override string postVars { get { return string.Format("name={0}&level={1}&time={2}&id={3}&lang={4}",
-			m_name, m_level, m_time, TheOnline.instance.deviceID, m_lang); } }
+			Uri.EscapeDataString(m_name), m_level, m_time.ToString(System.Globalization.CultureInfo.InvariantCulture), TheOnline.instance.deviceID, Uri.EscapeDataString(m_lang)); } }
 
 		protected sealed override void OnConcluded()
 		{

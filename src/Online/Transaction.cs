@@ -45,6 +45,7 @@ namespace Online
 		private State 			m_state = State.INITIALISED;
 		private byte[]         	m_readBuffer = new byte[MAX_READ_SIZE];
 		private string          m_responseString = string.Empty;
+		private Decoder         m_decoder = Encoding.UTF8.GetDecoder();
 		private int             m_retries = 0;
 
 		//========================================================================
@@ -220,8 +221,10 @@ namespace Online
 
 		internal void issue()
 		{
-			// Clears the previous attempt's error so a retry starts clean.
+			// Clears the previous attempt's error and response so a retry starts clean.
 			m_error = Errors.OK;
+			m_responseString = string.Empty;
+			m_decoder.Reset();
 
 			if (TheOnline.DISABLED)
 			{
@@ -243,6 +246,9 @@ namespace Online
 
 			try
 			{
+				// Leaves RETRY, where a late error of the previous attempt is ignored, so that an
+				// error of this attempt counts.
+				m_state = State.INITIALISED;
 				Console.WriteLine(string.Format("Issue: {0} '{1}'", this.GetType().Name, service+"?"+postVars));
 
 				// For example, service "login" with postVars "a=1" gives serverPrefix +
@@ -291,6 +297,7 @@ namespace Online
 
                 if (response.StatusCode != HttpStatusCode.OK)
                 {
+					response.Close();
 					handleError(Errors.HTTP_ERROR, string.Format("Server returned: {0}", response.StatusCode.ToString()));
 					return;
 				}
@@ -332,12 +339,11 @@ namespace Online
 
 				if ( numRead > 0)
 				{
-					// Chunks of up to 1024 bytes are appended as they arrive. Each one is decoded
-					// as ASCII on its own.
-					m_responseString += Encoding.ASCII.GetString(
-							m_readBuffer, 
-							0, 
-							numRead);
+					// Chunks of up to 1024 bytes are appended as they arrive, decoded as UTF-8;
+					// the decoder keeps a character split between two chunks for the next one.
+					char[] chars = new char[m_decoder.GetCharCount(m_readBuffer, 0, numRead)];
+					m_decoder.GetChars(m_readBuffer, 0, numRead, chars, 0);
+					m_responseString += new string(chars);
 
 					IAsyncResult result = stream.BeginRead(
 							m_readBuffer, 
@@ -421,8 +427,8 @@ namespace Online
 			{
 				// Only the first error of an attempt counts. Later ones, such as a timeout
 				// followed by the exception it causes, neither bump the retry count nor overwrite
-				// the error.
-				if (m_state != State.CONCLUDED_ERROR && m_state != State.CONCLUDED_RETRY)
+				// the error, even once the worker has moved the state on to ERROR or RETRY.
+				if (m_state != State.CONCLUDED_ERROR && m_state != State.CONCLUDED_RETRY && m_state != State.ERROR && m_state != State.RETRY)
 				{
 					m_error = errCode; 
 

@@ -264,6 +264,9 @@ namespace First.Tests
 			Fresh_Progress();
 			AppMain.zone[3].status = 1;
 			Play_Zone.Start(3);
+			// Four colours: each gauge holds a quarter, and out of band it drains at half the
+			// two-colour rate.
+			Assert.Equal(0.75f, Play_Zone.Field<float>("node_drainer"));
 			Game_Object multi = null;
 			// Looked for before each tap, so it is found before its first hit.
 			for (int i = 0; i < 360 && multi == null && Menus.current_state == STATES.PLAY; i++)

@@ -145,6 +145,19 @@ namespace First.Tests
 			Assert.Equal(STATES.TROPHIES, Menus.current_state);
 			Game_Run.Play(8, "press circle");
 			Assert.Equal(STATES.MAIN_MENU, Menus.current_state);
+
+			// On the level map the d-pad skips the stations and reaches the guidance toggle.
+			AppMain.zone[0].status = 2;
+			Scores.Set_Tutorial(0, 0);
+			Menus.currently_selected_level = 0;
+			Game_Run.Show(STATES.LEVEL_SELECT);
+			Game_Run.Play(4, "press down");
+			Game_Run.Play(4, "press down", "press right", "press up");
+			Game_Run.Play(8, "press cross");
+			Assert.Equal(-1, Scores.Get_Tutorial(0));
+			Assert.Equal(STATES.LEVEL_SELECT, Menus.current_state);
+			Game_Run.Play(8, "press circle");
+			Scores.Set_Tutorial(0, 0);
 		}
 
 		[Fact]
@@ -157,6 +170,17 @@ namespace First.Tests
 			selector.Add(300, 300);
 			Assert.Equal(0, selector.Switch(DIRECTION.LEFT));
 			Assert.Equal(0, selector.Switch(DIRECTION.UP));
+			Assert.Equal(1, selector.Switch(DIRECTION.RIGHT));
+			// After a clear the first new icon is the selected one.
+			selector.Clear();
+			selector.Add(100, 100);
+			selector.Add(300, 100);
+			Assert.Equal(0, selector.Switch(DIRECTION.LEFT));
+			selector.Clear();
+			selector.Add(100, 100);
+			selector.Add(300, 100);
+			selector.Add(100, 300);
+			selector.Add(300, 300);
 			Assert.Equal(1, selector.Switch(DIRECTION.RIGHT));
 			Assert.Equal(1, selector.Switch(DIRECTION.RIGHT));
 			Assert.Equal(3, selector.Switch(DIRECTION.DOWN));

@@ -141,6 +141,13 @@ namespace First.Tests
 			Game_Run.Until(() => Scores.Got_Scores(1, Scores.Page_For_Rank(32)) && !Scores.Getting_Scores);
 			Assert.Equal("Me", Scores.Get_Ranked_Score(1, 31).name);
 			Game_Run.Play(8, Game_Run.BACK);
+
+			// A re-post that lands after the fetch was stopped still asks for the rank again.
+			Scores.Get_Scores(8, 0);
+			Scores.Post_Score(8, 2500, "Rita", true);
+			Scores.Stop_Current_Get();
+			Game_Run.Until(() => !Scores.Posting_Score && !Scores.Getting_Scores);
+			Assert.Equal(1, Scores.Get_Player_Rank(8).rank);
 		}
 
 		[Fact]

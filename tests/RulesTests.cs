@@ -111,12 +111,62 @@ namespace First.Tests
 			Scores.music = 64;
 			Scores.Load();
 			Assert.Equal(length, new FileInfo("/Documents/fuel.dat").Length);
+			// Nothing holds the file open after that.
+			using (new FileStream("/Documents/fuel.dat", FileMode.Open, FileAccess.Read, FileShare.None))
+			{
+			}
 			Assert.Equal(77, Scores.music);
 			Scores.Load();
 			Assert.Equal(1000, Scores.Get_Trophy(11));
 			Scores.music = 100;
 			Scores.Init();
 			Scores.Save();
+		}
+
+		[Fact]
+		public void Balls_and_ledges_start_afresh_in_a_reused_slot()
+		{
+			Bounce bounce = new Bounce();
+			bounce.Init();
+			for (int i = 0; i < 1000; i++)
+				bounce.Update();
+			// A ball made late moves one frame's worth on its first update.
+			int ball = bounce.Create_Ball(500, 300, 0, 0, 0);
+			bounce.Update();
+			float x = 0, y = 0;
+			bounce.Get_Ball_Position(ball, ref x, ref y);
+			Assert.InRange(y, 300f, 301f);
+
+			int ledge = bounce.Create_Ledge(200, 300, 0);
+			bounce.Kill_Ledge(ledge);
+			Assert.Equal(ledge, bounce.Create_Ledge(500, 400, 0));
+			Assert.Equal(490f, bounce.Get_Ledge_Corner_X(ledge, 1));
+			Assert.Equal(400f, bounce.Get_Ledge_Corner_Y(ledge, 1));
+
+			// A hidden ball's slot gives a visible ball, which lands on the ledge.
+			bounce.Set_Ball_Hidden(ball, true);
+			bounce.Kill_Ball(ball);
+			Assert.Equal(ball, bounce.Create_Ball(500, 380, 0, 0, 0));
+			int hit = -1;
+			for (int i = 0; i < 200 && hit == -1; i++)
+			{
+				bounce.Update();
+				hit = bounce.Has_Ball_Collided(ball);
+			}
+			Assert.Equal(ledge, hit);
+		}
+
+		[Fact]
+		public void Sprite_calls_ignore_a_missing_handle_and_a_particle_that_falls_away_frees_its_slot()
+		{
+			Sony sony = (Sony)typeof(AppMain).GetField("sony", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+			Assert.Equal(-1, sony.Set_Rotation(-1, 1f));
+			Assert.Equal(-1f, sony.Get_Frame(-1));
+			int particle = sony.Add_Particle(164, 598, 360, 0, 0f, 0f, Sony.ANIM_NONE, 0);
+			Assert.True(sony.Get_Active(particle));
+			for (int i = 0; i < 600 && sony.Get_Active(particle); i++)
+				sony.Update();
+			Assert.False(sony.Get_Active(particle));
 		}
 
 		[Fact]

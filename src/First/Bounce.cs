@@ -301,6 +301,10 @@ namespace First
                     balls[i].b = 1;
                     balls[i].f = 1;
                     balls[i].type = type;
+                    // A reused slot starts visible and with its clock at now, so the first step
+                    // is one frame long.
+                    balls[i].hidden = false;
+                    balls[i].lastTime = timer;
                     // Computes p1 from p0 and the starting velocity so the first collision pass
                     // has a valid endpoint.
                     balls[i] = Update_Vector(balls[i], false);
@@ -313,7 +317,7 @@ namespace First
         }
         public void Kill_Ball(int which)
         {
-            // The ball's lastTime is kept, so reusing the slot can produce a large first step.
+            // Create_Ball resets the slot's clock and hidden flag when it is reused.
             balls[which].active = false;
             ball_collision[which] = -1;
         }
@@ -524,6 +528,7 @@ namespace First
             balls[which_ball].r = RADIUS;
             balls[which_ball].b = 1;
             balls[which_ball].f = 1;
+            balls[which_ball].lastTime = timer;
             balls[which_ball] = Update_Vector(balls[which_ball], false);
             ball_collision[which_ball] = -1;
         }
@@ -587,7 +592,10 @@ namespace First
                     ledges[i, 4].f = 1;
 
                     // Must run before the Update_Vector calls so the direction is computed from
-                    // the moved points.
+                    // the moved points. The segments above sit at the origin, whatever position a
+                    // reused slot held before.
+                    initial_positions[i].X = 0;
+                    initial_positions[i].Y = 0;
                     Set_Ledge_Position(i, x, y);
 
                     ledges[i, 1] = Update_Vector(ledges[i, 1], true);

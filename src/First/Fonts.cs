@@ -470,12 +470,18 @@ namespace First
     	
 			while(pos<inc)
 		  {
-		  		// A newline found at pos itself only moves down a line. The search below starts at
-		  		// pos+1, so a word always holds at least one character.
+		  		// A newline found at pos itself moves down a line and draws the text gathered
+		  		// before it, as when a word ends at a newline. The search below starts at pos+1,
+		  		// so a word always holds at least one character.
 		  		if (text.Substring(pos,1)==split)
 		  		{
 		  			cur_x				=	0;
 		  			cur_y				+=	(int)(font_height*scale);
+		  			if (page_text.Length > 0)
+		  			{
+		  				line_sprites.Add(((special&0x01)==0x01) ? Centre(font, page_text, (int)(x+(width*0.5f)), y+cur_y, scale, 0, colour) : Add(font, page_text, x, y+cur_y, scale, 0, colour));
+		  				page_text = "";
+		  			}
 		  			pos += split.Length;
 		  		}
 					else
@@ -610,10 +616,11 @@ namespace First
 			{
 			  int split_size	=	line_sprites.Count;
 			  
-			  // The block moves up by half its height from the first line to the last. For example
-			  // 3 lines with a font height of 20 move up by 20. This needs sprite handles, so it
-			  // only applies outside PLAY state.
-			  int	offset	=	(int)(((split_size-1)*font_height)*0.5f);
+			  // The block moves up by half its height from the first line to the last, with lines
+			  // spaced by the scaled font height. For example 3 lines with a font height of 20 at
+			  // scale 1 move up by 20. This needs sprite handles, so it only applies outside PLAY
+			  // state.
+			  int	offset	=	(int)(((split_size-1)*(int)(font_height*scale))*0.5f);
 			  
 			  for (int lp=0 ; lp< split_size ; lp++)
 			  {

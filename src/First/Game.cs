@@ -1891,9 +1891,9 @@ namespace First
 					case 6: item.contribution = 17; break;
 				}
 				
-				node_booster = NODE_DRAINER / (50f / item.contribution);
+				node_drainer = NODE_DRAINER / (50f / item.contribution);
 				// For example, with 4 colours the contribution is 25, so node_booster = 0.2 /
-				// (50/25) = 0.1 per frame.
+				// (50/25) = 0.1 per frame and node_drainer = 1.5 / (50/25) = 0.75.
 				node_booster = NODE_BOOSTER / (50f / item.contribution);
 				
 				item.sprite = sony.Add(30, (int)item.x, (int)item.y, 0);
@@ -2231,9 +2231,8 @@ namespace First
 					if(safe_pairs[current_safe_pair, 1] == last_wheel || safe_pairs[current_safe_pair, 1] == last_wheel_old) node = last_wheel;
 				}
 				
-				// selection is compared with node directly here, without the -1 used in the code-0
-				// branch.
-				if(selection > 0 && selection < 7 && node == selection) node = last_wheel;
+				// selection 1 to 6 names a node 0 to 5, as in the code-0 branch.
+				if(selection > 0 && selection < 7 && node == selection - 1) node = last_wheel;
 				
 				if(node != last_wheel && node != last_wheel_old) break;
 			} while(free_count > 0);

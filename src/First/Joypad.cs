@@ -209,9 +209,8 @@ namespace First
                 {
 
                     // Marks slot b as already held last frame when its ID matches an ID that was
-                    // active in the old slot a. The check reads touches[a].active, which is the
-                    // new state, so an old match only counts if slot a is also filled this frame.
-                    if (ff1[a, 0] == touches[b].ID && touches[a].active == true && ff1[a, 1] == 1)
+                    // active in the old slot a, wherever that touch sits this frame.
+                    if (ff1[a, 0] == touches[b].ID && touches[b].active == true && ff1[a, 1] == 1)
                     {
                         touches[b].last_active = true;
 

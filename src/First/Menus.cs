@@ -877,9 +877,9 @@ namespace First
 							awaiting_input = KEYBOARD.RESULT;
 						}
 
-						// Only an OK result is handled. A cancelled dialog leaves awaiting_input
-						// at RESULT, so the dialog is not opened again.
-						if ( keyboard.State == CommonDialogState.Finished && awaiting_input == KEYBOARD.RESULT && keyboard.Result == CommonDialogResult.OK )
+						// A cancelled dialog is handled like OK, with the dialog's text as it
+						// stands, so the score is still stored.
+						if ( keyboard.State == CommonDialogState.Finished && awaiting_input == KEYBOARD.RESULT )
 						{
 							awaiting_input = KEYBOARD.NONE;
 							string name = keyboard.Text;
@@ -1352,6 +1352,16 @@ namespace First
 					if ( (Joypad.right && (current_state == STATES.SCORES || (current_state >= STATES.HELP1 && current_state <= STATES.HELP13))) || current_state == STATES.LEVEL_SELECT )
 					{
 						current_selection = 2;
+					}
+					// The scoreboard adds its own buttons before the arrows, so there the arrow is
+					// found by what it transmits.
+					if ( current_state == STATES.SCORES && current_selection > 0 )
+					{
+						BUTTONS arrow = current_selection == 1 ? BUTTONS.LEFT : BUTTONS.RIGHT;
+						for ( int i = 0; i < MAX_BUTTONS; i++ )
+						{
+							if ( buttons[i].active && buttons[i].transmit == arrow ) { current_selection = i; }
+						}
 					}
 					used_dpad = true;
 				}
@@ -2697,9 +2707,9 @@ namespace First
 		}
 
 		/// <summary>
-		/// This overload adds no label. On the level map, 128x128 buttons are kept out of the d-pad
-		/// selector, so the station hotspots are skipped and only the arrows and play are
-		/// navigated.
+		/// This overload adds no label. On the level map, 128x128 buttons are inactive in the d-pad
+		/// selector, so the station hotspots are skipped and only the arrows, play and the guidance
+		/// toggle are navigated.
 		/// </summary>
 		public void Add_Button ( int up, int down, int on, int x, int y, int width, int height, BUTTONS transmit )
 		{
@@ -2723,10 +2733,7 @@ namespace First
 					buttons[i].y = y; buttons[i].width = width; buttons[i].height = height; 
 					buttons[i].transmit = transmit; buttons[i].text = ""; buttons[i].label = false;
 					buttons[i].scale = 1.0f; buttons[i].font = 0; buttons[i].on = on;
-					if ( current_state != STATES.LEVEL_SELECT || !(width == 128 && height == 128) )
-					{
-						selector.Add(x,y);
-					}
+					selector.Add(x, y, current_state != STATES.LEVEL_SELECT || !(width == 128 && height == 128));
 					break;
 				}
 

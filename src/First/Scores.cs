@@ -562,8 +562,9 @@ namespace First {
 		/// defaults as a new file. first_time_played is cleared only when a read completes.
 		/// </summary>
 		public static void Load () {
+			FileStream file = null;
 			try {
-				FileStream file = new FileStream ("/Documents/fuel.dat", FileMode.Open);
+				file = new FileStream ("/Documents/fuel.dat", FileMode.Open);
 				BinaryReader stream = new BinaryReader (file);
 				Console.Write ("loading status ");
 				_music = stream.ReadInt32 ();
@@ -594,6 +595,8 @@ namespace First {
 				Menus.first_time_played = false;
 			}
 			catch (Exception ex) {
+				// The file is closed first, so that Save can write it anew.
+				if (file != null) { file.Close (); }
 				Console.WriteLine (ex.Message);
 				Console.WriteLine ("No save data file. New data file created");
 				Save ();
@@ -608,9 +611,9 @@ namespace First {
 		*/
 		static void Handle_Post_Event (object obj, EventArgs args) {
 			Online.PostHighScore post_return = (Online.PostHighScore)obj;
-			// A retro post for the level currently being browsed cancels the running fetch,
-			// because the rank is refetched below once the post succeeds.
-			if (post_return.m_level == get_level+1 && post_retro) {
+			// A retro post for the level currently being browsed cancels the running fetch, if
+			// one is still running, because the rank is refetched below once the post succeeds.
+			if (post_return.m_level == get_level+1 && post_retro && get_scores != null) {
 				Kill_Get (get_scores);
 			}
 			if (post_return.succeeded) {

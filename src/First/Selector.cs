@@ -49,7 +49,7 @@ namespace First
 	
 		public Selector() {current_free = 0;}
 		
-		public void Add(int x, int y)
+		public void Add(int x, int y, bool active = true)
 		{
 			if(current_free >= max_icons)
 			{
@@ -61,7 +61,9 @@ namespace First
 			icons[current_free].x = x;
 			icons[current_free].y = y;
 			icons[current_free].num = current_free;
-			icons[current_free].active = true;
+			// An inactive icon keeps its index, so indices still match the caller's order, but
+			// Switch never lands on it.
+			icons[current_free].active = active;
 			
 			// current_icon is still 0 here, so the first icon is also the selected one.
 			if(current_free == 0)
@@ -76,8 +78,10 @@ namespace First
 		
 		public void Clear()
 		{
-			// The cursor position is kept, and the next first Add moves it again.
+			// The cursor position is kept, and the next first Add moves it again; the selected
+			// icon goes back to the first.
 			current_free = 0;
+			current_icon = 0;
 			for(int i=0;i<max_icons;i++) icons[i].active = false;
 		}
 			

@@ -1145,8 +1145,8 @@ namespace First
 					// Animated sheets are loaded straight from resources and never from the screen
 					// cache. They are also not disposed first, so calling Create again for an
 					// animated slot replaces the TextureInfo without releasing the old one. The
-					// tile grid passed is the integer quotient of frame size over sheet size.
-					texture_info[pos] = new TextureInfo(new Texture2D("/Application/resources/" + name, false), new Vector2i(sprite_info[pos].draw_width / sprite_info[pos].width, sprite_info[pos].draw_height / sprite_info[pos].height) );
+					// tile grid passed is the integer quotient of sheet size over frame size.
+					texture_info[pos] = new TextureInfo(new Texture2D("/Application/resources/" + name, false), new Vector2i(sprite_info[pos].width / sprite_info[pos].draw_width, sprite_info[pos].height / sprite_info[pos].draw_height) );
 				}
 			}
 			catch
@@ -1474,10 +1474,10 @@ namespace First
 							sprites[f].y -= sprites[f].dy;
 							sprites[f].dy += gravity;
 	
+							// The stored y grows upward, so a falling particle leaves through y = 0.
 							// The bound uses the fixed 32-unit height that Add gives every sprite,
-							// times its scale. At scale 1 a particle dies once y passes 720 + 32 =
-							// 752.
-							if(sprites[f].y > DESIRED_HEIGHT + (sprites[f].scale * sprites[f].height))
+							// times its scale. At scale 1 a particle dies once y falls below -32.
+							if(sprites[f].y < -(sprites[f].scale * sprites[f].height))
 							{
 								Kill(f);
 							}
@@ -1958,14 +1958,12 @@ namespace First
 		
 		public int Set_Rotation(int num, float rot)
 		{
-			if(num >= 0 && num <= MAX_SPRITES)
+			// A handle of -1 or an inactive slot, which has a null sprite_uv, is ignored.
+			if(num >= 0 && num <= MAX_SPRITES && sprites[num].active)
 			{
 				sprites[num].rotation = rot;
+				sprites[num].sprite_uv.Rotate(rot);
 			}
-			
-			// This runs even when the index check fails. A handle of -1 or an inactive slot has a
-			// null sprite_uv.
-			sprites[num].sprite_uv.Rotate(rot);
 			
 			return(num);
 		}
@@ -2218,7 +2216,7 @@ namespace First
 
 		public float Get_Frame(int num)
 		{
-			if(num > -1 || !sprites[num].active)
+			if(num > -1 && sprites[num].active)
 			{
 				return(sprites[num].frame);
 			}

@@ -18,14 +18,14 @@ namespace First
 		{
 			fx = x;
 			fy = y;
-			++_number_of_vectors;
+			System.Threading.Interlocked.Increment(ref _number_of_vectors);
 		}
 		
 		public Vector(float x, float y)
 		{
 			fx = x;
 			fy = y;
-			++_number_of_vectors;
+			System.Threading.Interlocked.Increment(ref _number_of_vectors);
 		}
 
 		public Vector(float x): this(x,x) {}
@@ -34,7 +34,8 @@ namespace First
 	
 		~Vector()
 		{
-			--_number_of_vectors;
+			// The finalizer runs on its own thread, so the count changes atomically.
+			System.Threading.Interlocked.Decrement(ref _number_of_vectors);
 		}
 		
 		public float x

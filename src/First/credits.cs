@@ -105,7 +105,7 @@ namespace First
 					// An image's py is its centre: half its height below the current y, then the
 					// other half plus a 20 pixel gap before the next line.
 					cl.py = cy += (int)(cl.height *0.5f);
-					cy += cl.height + 20;
+					cy += (int)(cl.height *0.5f) + 20;
 				} else {
 					cl.is_image = false;
 					if(do_font_two) {

@@ -8,7 +8,7 @@ namespace First.Tests
 	[Collection("game")]
 	public class MenuTests
 	{
-		static object Static_Field(string name)
+		internal static object Static_Field(string name)
 		{
 			return typeof(AppMain).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 		}
@@ -171,21 +171,16 @@ namespace First.Tests
 			Assert.Equal(0, selector.Switch(DIRECTION.LEFT));
 			Assert.Equal(0, selector.Switch(DIRECTION.UP));
 			Assert.Equal(1, selector.Switch(DIRECTION.RIGHT));
+			Assert.Equal(1, selector.Switch(DIRECTION.RIGHT));
+			Assert.Equal(3, selector.Switch(DIRECTION.DOWN));
+			Assert.Equal(2, selector.Switch(DIRECTION.LEFT));
+			Assert.Equal(2, selector.Switch(DIRECTION.DOWN));
+
 			// After a clear the first new icon is the selected one.
 			selector.Clear();
 			selector.Add(100, 100);
 			selector.Add(300, 100);
 			Assert.Equal(0, selector.Switch(DIRECTION.LEFT));
-			selector.Clear();
-			selector.Add(100, 100);
-			selector.Add(300, 100);
-			selector.Add(100, 300);
-			selector.Add(300, 300);
-			Assert.Equal(1, selector.Switch(DIRECTION.RIGHT));
-			Assert.Equal(1, selector.Switch(DIRECTION.RIGHT));
-			Assert.Equal(3, selector.Switch(DIRECTION.DOWN));
-			Assert.Equal(2, selector.Switch(DIRECTION.LEFT));
-			Assert.Equal(2, selector.Switch(DIRECTION.DOWN));
 		}
 	}
 }

@@ -159,7 +159,7 @@ namespace First.Tests
 		[Fact]
 		public void Sprite_calls_ignore_a_missing_handle_and_a_particle_that_falls_away_frees_its_slot()
 		{
-			Sony sony = (Sony)typeof(AppMain).GetField("sony", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+			Sony sony = (Sony)MenuTests.Static_Field("sony");
 			Assert.Equal(-1, sony.Set_Rotation(-1, 1f));
 			Assert.Equal(-1f, sony.Get_Frame(-1));
 			int particle = sony.Add_Particle(164, 598, 360, 0, 0f, 0f, Sony.ANIM_NONE, 0);

@@ -101,7 +101,7 @@ namespace First
             sprites.Blit ();
 			// Menus need to be initialised before the state is set and Redraw is called.
 			Menus.current_state = STATES.STARTUP;
-			sounds.Music_Load(0);
+			sounds.Music_Load(Sounds.TUNE_0);
 			sounds.Music_Volume(0);
     		Console.WriteLine("music load has completed");
             sprites.Blit ();

@@ -315,7 +315,7 @@ namespace First
 			int n = 530;
 			score = 0;
 			sony.Clear();
-			sony.Add(0, sony.SX(50), sony.SY(50), 0);
+			sony.Add(Sony.SPRITE_SCREEN, sony.SX(50), sony.SY(50), 0);
 			pause_mode = PAUSE_MODE.UNPAUSED;
 			menus.Clear_Buttons(CLEAR.TEXT);
 			suck = false;
@@ -341,7 +341,7 @@ namespace First
 			if(Zone.current_zone == 0 && Scores.Get_Tutorial(0) != -1) {
 				Scores.Set_Tutorial(0, 0);
 				n = fonts.Add_Multiline(3, "#TUT_BODY_1#", 320, 300, 180, 1.0f, 0, 0xffffffff);
-				marker_sprite = sony.Add(210, 430, n + 350, 0);
+				marker_sprite = sony.Add(Sony.SPRITE_MARKER_RIGHT, 430, n + 350, 0);
 				for(m = 0; m < 5; m++) conditional_messages[m] = 0;
 			}
 			
@@ -360,18 +360,18 @@ namespace First
 			Add(OBJECT_TYPE.REACTOR, 350, 60, COLOURS.BLUE);
 			
 			//Pause
-			pause_sprite = sony.Add(185, 850, 60, 0);
+			pause_sprite = sony.Add(Sony.SPRITE_PAUSE, 850, 60, 0);
 			fonts.Time(2, 0, 662, 30, 1.0f, 0, 0xFFF4BEBE);
 			fonts.Add(2, "0/100", 467, 30, 1.0f, 0, 0xFFF4BEBE);
 			
 			//Bars
-			sony.Add(163, bar_x[0], y, 0);
+			sony.Add(Sony.SPRITE_GAUGE, bar_x[0], y, 0);
 			Add(OBJECT_TYPE.BAR, bar_x[0], y, COLOURS.GREEN);
 			
 			// Bars are created in the order green, pink, blue, orange, yellow, purple, while
 			// Get_Bar is indexed 3, 4, 1, 0, 5 for the later colours.
 			if(current_zone.max_colours > 1) {
-				sony.Add(163, bar_x[1], y, 0);
+				sony.Add(Sony.SPRITE_GAUGE, bar_x[1], y, 0);
 				if(current_zone.Get_Bar(3) == 1) {
 					Add(OBJECT_TYPE.BAR, bar_x[1], y, COLOURS.PINK);
 				}
@@ -381,7 +381,7 @@ namespace First
 			}
 
 			if(current_zone.max_colours > 2) {
-				sony.Add(163, bar_x[2], y, 0);
+				sony.Add(Sony.SPRITE_GAUGE, bar_x[2], y, 0);
 				if(current_zone.Get_Bar(4) == 1) {
 					Add(OBJECT_TYPE.BAR, bar_x[2], y, COLOURS.BLUE);
 				}
@@ -391,7 +391,7 @@ namespace First
 			}
 			
 			if(current_zone.max_colours > 3) {
-				sony.Add(163, bar_x[3], y, 0);
+				sony.Add(Sony.SPRITE_GAUGE, bar_x[3], y, 0);
 				if(current_zone.Get_Bar(1) == 1) {
 					Add(OBJECT_TYPE.BAR, bar_x[3], y, COLOURS.ORANGE);
 				}
@@ -401,7 +401,7 @@ namespace First
 			}
 			
 			if(current_zone.max_colours > 4) {
-				sony.Add(163, bar_x[4], y, 0);
+				sony.Add(Sony.SPRITE_GAUGE, bar_x[4], y, 0);
 				if(current_zone.Get_Bar(0) == 1) {
 					Add(OBJECT_TYPE.BAR, bar_x[4], y, COLOURS.YELLOW);
 				}
@@ -411,7 +411,7 @@ namespace First
 			}
 
 			if(current_zone.max_colours > 5) {
-				sony.Add(163, bar_x[5], y, 0);
+				sony.Add(Sony.SPRITE_GAUGE, bar_x[5], y, 0);
 				if(current_zone.Get_Bar(5) == 1) {
 					Add(OBJECT_TYPE.BAR, bar_x[5], y, COLOURS.PURPLE);
 				}
@@ -543,13 +543,13 @@ namespace First
 			
 			//Tutorial conditionals
 			if(Zone.current_zone == 0 && Scores.Get_Tutorial(0) == 0) {
-				if(conditional_messages[2] < TROPHY_5_THRESHOLDS) {
+				if(conditional_messages[2] < 200) {
 					n = fonts.Add_Multiline(3, "#TUT_BODY_2#", 300, 220, 190, 1.0f, 0, 0xffffffff);
-					marker_sprite = sony.Add(209, 300, n + 270, 0);
+					marker_sprite = sony.Add(Sony.SPRITE_MARKER_LEFT, 300, n + 270, 0);
 				}
 				else {
 					n = fonts.Add_Multiline(3, "#TUT_BODY_2#", 723, 220, 190, 1.0f, 0, 0xffffffff);
-					marker_sprite = sony.Add(210, 863, n + 270, 0);
+					marker_sprite = sony.Add(Sony.SPRITE_MARKER_RIGHT, 863, n + 270, 0);
 				}
 				
 				conditional_messages[2]--;
@@ -566,7 +566,7 @@ namespace First
 			
 			if(Zone.current_zone == 0 && Scores.Get_Tutorial(0) == 2) {
 				n = fonts.Add_Multiline(3, "#TUT_BALANCED#", 723, 220, 190, 1.0f, 0, 0xffffffff);
-				marker_sprite = sony.Add(209, 720, n + 270, 0);
+				marker_sprite = sony.Add(Sony.SPRITE_MARKER_LEFT, 720, n + 270, 0);
 				current_tutorial = TUTORIAL.BALANCED;
 				conditional_messages[4] = 1;
 			}
@@ -574,11 +574,11 @@ namespace First
 			if(current_tutorial == TUTORIAL.TOO_MUCH_FUEL) {
 				if(conditional_messages[7] == 2) {
 					n = fonts.Add_Multiline(3, "#TUT_TOO_MUCH#", 300, 320, 190, 1.0f, 0, 0xffffffff);
-					marker_sprite = sony.Add(210, 430, n + 370, 0);
+					marker_sprite = sony.Add(Sony.SPRITE_MARKER_RIGHT, 430, n + 370, 0);
 				}
 				else {
 					n = fonts.Add_Multiline(3, "#TUT_TOO_MUCH#", 723, 320, 190, 1.0f, 0, 0xffffffff);
-					marker_sprite = sony.Add(209, 720, n + 370, 0);
+					marker_sprite = sony.Add(Sony.SPRITE_MARKER_LEFT, 720, n + 370, 0);
 				}
 				conditional_messages[6] = 1;
 			}
@@ -586,11 +586,11 @@ namespace First
 			if(current_tutorial == TUTORIAL.NOT_ENOUGH) {
 				if(conditional_messages[7] == 2) {
 					n = fonts.Add_Multiline(3, "#TUT_NOT_ENOUGH#", 300, 320, 190, 1.0f, 0, 0xffffffff);
-					marker_sprite = sony.Add(210, 430, n + 370, 0);
+					marker_sprite = sony.Add(Sony.SPRITE_MARKER_RIGHT, 430, n + 370, 0);
 				}
 				else {
 					n = fonts.Add_Multiline(3, "#TUT_NOT_ENOUGH#", 723, 320, 190, 1.0f, 0, 0xffffffff);
-					marker_sprite = sony.Add(209, 720, n + 370, 0);
+					marker_sprite = sony.Add(Sony.SPRITE_MARKER_LEFT, 720, n + 370, 0);
 				}
 			}
 			
@@ -620,7 +620,7 @@ namespace First
 					menus.Clear_Buttons(CLEAR.TEXT);
 					pause_mode = PAUSE_MODE.UNPAUSED;
 					sony.Kill(popup);
-					sounds.Play(0, 120, 0);
+					sounds.Play(Sounds.SOUND_MENU_MOVE, 120, 0);
 					return;
 				}
 				
@@ -632,9 +632,9 @@ namespace First
 					fonts.Centre(1, "#RESTART#", 121, 1.0f, 0, 0xFFFFDAD9);
 					fonts.Centre(2, "#ARE_YOU_SURE?#", 250, 1.0f, 0, 0xFFF4BEBE);
 					fonts.Centre(3, "#ALL_PROGRESS_WILL_BE_LOST#", 320, 1.0f, 0, 0xFFF4BEBE);
-					menus.Add_Button(3, 4, 5, (int)sony.SX(50), 420, PAUSE_BUTTON_WIDTH, 95, BUTTONS.RESTART_YES, 0xFFF4BEBE, 2, "#YES#", 1.0f);
-					menus.Add_Button(3, 4, 5, (int)sony.SX(50), 530 , PAUSE_BUTTON_WIDTH, 95, BUTTONS.RESTART_NO, 0xFFF4BEBE, 2, "#NO#", 1.0f);
-					sounds.Play(0, 120, 0);
+					menus.Add_Button(Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, (int)sony.SX(50), 420, PAUSE_BUTTON_WIDTH, 95, BUTTONS.RESTART_YES, 0xFFF4BEBE, 2, "#YES#", 1.0f);
+					menus.Add_Button(Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, (int)sony.SX(50), 530 , PAUSE_BUTTON_WIDTH, 95, BUTTONS.RESTART_NO, 0xFFF4BEBE, 2, "#NO#", 1.0f);
+					sounds.Play(Sounds.SOUND_MENU_MOVE, 120, 0);
 				}
 				
 				if(selection == BUTTONS.RESTART_NO || selection == BUTTONS.QUIT_NO)
@@ -642,11 +642,11 @@ namespace First
 					menus.Clear_Buttons(CLEAR.TEXT);
 					Pause_Background_Text();
 					fonts.Centre(1, "#PAUSED#", 121, 1.0f, 0, 0xFFFFDAD9);
-					menus.Add_Button(3, 4, 5, (int)sony.SX(50), 300, PAUSE_BUTTON_WIDTH, 95, BUTTONS.RESUME, 0xFFF4BEBE, 2, "#RESUME#", 1.0f);
-					menus.Add_Button(3, 4, 5, (int)sony.SX(50), 410 , PAUSE_BUTTON_WIDTH, 95, BUTTONS.RESTART, 0xFFF4BEBE, 2, "#RESTART#", 1.0f);
-					menus.Add_Button(3, 4, 5, (int)sony.SX(50), 520 , PAUSE_BUTTON_WIDTH, 95, BUTTONS.QUIT, 0xFFF4BEBE, 2, "#MAIN_MENU#", 1.0f);
+					menus.Add_Button(Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, (int)sony.SX(50), 300, PAUSE_BUTTON_WIDTH, 95, BUTTONS.RESUME, 0xFFF4BEBE, 2, "#RESUME#", 1.0f);
+					menus.Add_Button(Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, (int)sony.SX(50), 410 , PAUSE_BUTTON_WIDTH, 95, BUTTONS.RESTART, 0xFFF4BEBE, 2, "#RESTART#", 1.0f);
+					menus.Add_Button(Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, (int)sony.SX(50), 520 , PAUSE_BUTTON_WIDTH, 95, BUTTONS.QUIT, 0xFFF4BEBE, 2, "#MAIN_MENU#", 1.0f);
 					pause_mode = PAUSE_MODE.PAUSED;
-					sounds.Play(0, 120, 0);
+					sounds.Play(Sounds.SOUND_MENU_MOVE, 120, 0);
 				}
 				
 				if(selection == BUTTONS.QUIT)
@@ -657,14 +657,14 @@ namespace First
 					fonts.Centre(1, "#MAIN_MENU_Q#", 121, 1.0f, 0, 0xFFFFDAD9);
 					fonts.Centre(2, "#ARE_YOU_SURE?#", 250, 1.0f, 0, 0xFFF4BEBE);
 					fonts.Centre(3, "#ALL_PROGRESS_WILL_BE_LOST#", 320, 1.0f ,0, 0xFFF4BEBE);
-					menus.Add_Button(3, 4, 5, (int)sony.SX(50), 420, PAUSE_BUTTON_WIDTH, 95, BUTTONS.QUIT_YES, 0xFFF4BEBE, 2, "#YES#", 1.0f);
-					menus.Add_Button(3, 4, 5, (int)sony.SX(50), 530 , PAUSE_BUTTON_WIDTH, 95, BUTTONS.QUIT_NO, 0xFFF4BEBE, 2, "#NO#", 1.0f);
-					sounds.Play(0, 120, 0);
+					menus.Add_Button(Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, (int)sony.SX(50), 420, PAUSE_BUTTON_WIDTH, 95, BUTTONS.QUIT_YES, 0xFFF4BEBE, 2, "#YES#", 1.0f);
+					menus.Add_Button(Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, (int)sony.SX(50), 530 , PAUSE_BUTTON_WIDTH, 95, BUTTONS.QUIT_NO, 0xFFF4BEBE, 2, "#NO#", 1.0f);
+					sounds.Play(Sounds.SOUND_MENU_MOVE, 120, 0);
 				}
 				
 				if(selection == BUTTONS.RESTART_YES)
 				{	
-					sounds.Play(0, 120, 0);
+					sounds.Play(Sounds.SOUND_MENU_MOVE, 120, 0);
 					pause_mode = PAUSE_MODE.SKIP;
 					sony.Kill(popup);
 					Restart();
@@ -675,11 +675,11 @@ namespace First
 					sony.Kill(popup);
 					pause_mode = PAUSE_MODE.SKIP;
 					sony.Create(Sony.SPRITE_SCREEN, "screen_menu.png");
-					sounds.Music_Load(0);
+					sounds.Music_Load(Sounds.TUNE_0);
 					Menus.current_state = STATES.MAIN_MENU;
 					menus.Clear_Buttons(CLEAR.BOTH);
 					menus.Redraw();
-					sounds.Play(0, 120, 0);
+					sounds.Play(Sounds.SOUND_MENU_MOVE, 120, 0);
 				}
 			}
 		}
@@ -687,7 +687,7 @@ namespace First
 		public void Game_Over(GAME_OVER type)
 		{
 			sony.Clear();
-			sounds.Music_Load(0);
+			sounds.Music_Load(Sounds.TUNE_0);
 			fonts.Clear();
 			// Setting the tutorial to -1 on game over and on win stops the zone's tutorial popups
 			// on later plays.
@@ -696,18 +696,18 @@ namespace First
 	 		switch(type)
 			{
 				case GAME_OVER.BOTTOM:
-					sounds.Play(3, 120, 0);
+					sounds.Play(Sounds.SOUND_FAIL, 120, 0);
 					Menus.current_state = STATES.DEAD_BOTTOM;
 					break;
 				case GAME_OVER.TOP:
 					// A trophy value of 1000 marks it as earned. The check stops it being set
 					// again.
 					if(Scores.Get_Trophy(8) != 1000) Scores.Set_Trophy(8, 1000);
-					sounds.Play(10, 120, 0);
+					sounds.Play(Sounds.SOUND_GAUGE_EXPLODED, 120, 0);
 					Menus.current_state = STATES.DEAD_TOP;
 					break;
 				case GAME_OVER.TIME:
-					sounds.Play(3, 120, 0);
+					sounds.Play(Sounds.SOUND_FAIL, 120, 0);
 					Menus.current_state = STATES.DEAD_TIME;
 					break;
 			}
@@ -729,10 +729,10 @@ namespace First
 			}
 			
 			sounds.Music_Stop();
-			sounds.Play(4, 120, 0);
+			sounds.Play(Sounds.SOUND_WIN, 120, 0);
 			
-			sony.Scale(sony.Add(231, sony.SX(30), sony.SY(50), 0), 1.0f, 1.0f);
-			sony.Scale(sony.Add(231, sony.SX(70), sony.SY(50), 0), -1.0f, 1.0f);
+			sony.Scale(sony.Add(Sony.SPRITE_MESSAGE, sony.SX(30), sony.SY(50), 0), 1.0f, 1.0f);
+			sony.Scale(sony.Add(Sony.SPRITE_MESSAGE, sony.SX(70), sony.SY(50), 0), -1.0f, 1.0f);
 			
 			fonts.Centre(1, "#POWER_RESTORED#", (int)sony.SY(45), 1.0f, 0, 0xFFFFDAD9);
 			win_timer = 200;
@@ -754,7 +754,7 @@ namespace First
 			AppMain.Zone_Complete();
 			
 			if(new_high != -1) {
-				sounds.Play(23, 120, 0);
+				sounds.Play(Sounds.SOUND_NEW_BEST_TIME, 120, 0);
 				Scores.new_score = new_high;
 			}
 			
@@ -778,14 +778,14 @@ namespace First
 			if(pause_mode == PAUSE_MODE.UNPAUSED)
 			{
 				fonts.Clear();
-				sounds.Play(7, 120, 0);
+				sounds.Play(Sounds.SOUND_BUTTON_ACTION, 120, 0);
 				
 				fonts.Centre(1, "#PAUSED#", 121, 1.0f, 0, 0xFFFFDAD9);
-				popup = sony.Add(42, sony.SX(50), sony.SY(50), 0);
+				popup = sony.Add(Sony.SPRITE_POPUP, sony.SX(50), sony.SY(50), 0);
 				
-				menus.Add_Button(3, 4, 5, (int)sony.SX(50), 300, PAUSE_BUTTON_WIDTH, 95, BUTTONS.RESUME, 0xFFF4BEBE, 2, "#RESUME#", 1.0f);
-				menus.Add_Button(3, 4, 5, (int)sony.SX(50), 410 , PAUSE_BUTTON_WIDTH, 95, BUTTONS.RESTART, 0xFFF4BEBE, 2, "#RESTART#", 1.0f);
-				menus.Add_Button(3, 4, 5, (int)sony.SX(50), 520 , PAUSE_BUTTON_WIDTH, 95, BUTTONS.QUIT, 0xFFF4BEBE, 2, "#MAIN_MENU#", 1.0f);
+				menus.Add_Button(Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, (int)sony.SX(50), 300, PAUSE_BUTTON_WIDTH, 95, BUTTONS.RESUME, 0xFFF4BEBE, 2, "#RESUME#", 1.0f);
+				menus.Add_Button(Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, (int)sony.SX(50), 410 , PAUSE_BUTTON_WIDTH, 95, BUTTONS.RESTART, 0xFFF4BEBE, 2, "#RESTART#", 1.0f);
+				menus.Add_Button(Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, (int)sony.SX(50), 520 , PAUSE_BUTTON_WIDTH, 95, BUTTONS.QUIT, 0xFFF4BEBE, 2, "#MAIN_MENU#", 1.0f);
 				menus.Redraw();
 				
 				pause_mode = PAUSE_MODE.PAUSED;
@@ -797,7 +797,7 @@ namespace First
 				sony.Kill(popup);
 				menus.Clear_Buttons(CLEAR.TEXT);
 				pause_mode = PAUSE_MODE.UNPAUSED;
-				sounds.Play(7, 120, 0);
+				sounds.Play(Sounds.SOUND_BUTTON_ACTION, 120, 0);
 			}
 		}
 		
@@ -877,7 +877,7 @@ namespace First
 							}
 
 						}
-						if(item.finger_held == 11) sounds.Play(TUT_MULTIPLE, 120, 0);
+						if(item.finger_held == 11) sounds.Play(Sounds.SOUND_GAUGE_DRAIN, 120, 0);
 						
 					}
 					
@@ -946,7 +946,7 @@ namespace First
 					
 					//Pick up pod powerup
 					if(Detect_Touch(item)) {
-						if(current_colour != item.colour_enum) sounds.Play(BLAM1, 120, 0);
+						if(current_colour != item.colour_enum) sounds.Play(Sounds.SOUND_SELECT_GAUGE, 120, 0);
 						
 						//TUT_BALANCED
 						if(Zone.current_zone == 0 && Scores.Get_Tutorial(0) == 2 && item.colour_enum == COLOURS.PINK) {
@@ -989,7 +989,7 @@ namespace First
 					int a = (int)item.colour_enum - 1; 
 					// Inside the band means above the zone minimum and not above the zone maximum.
 					if(current_zone.Check_Min(item.colour_enum, item.needle) && current_zone.Check_Max(item.colour_enum, item.needle) == false) {
-						if(actives[a] == false) sounds.Play(FIVE, 120, 0);
+						if(actives[a] == false) sounds.Play(Sounds.SOUND_GAUGE_IN_THRESHOLD, 120, 0);
 						
 						total_sprite_colour = item.colour;
 
@@ -1035,7 +1035,7 @@ namespace First
 							
 					}
 					else {
-						if(actives[a] == true) sounds.Play(PAIRS, 120, 0);
+						if(actives[a] == true) sounds.Play(Sounds.SOUND_GAUGE_OUT_THRESHOLD, 120, 0);
 						
 						actives[a] = false;
 					
@@ -1069,10 +1069,10 @@ namespace First
 						//Check touch
 						if(Detect_Touch(item)) {
 							item.hits--;
-							if(item.hits > 0 && item.sprite2 != -1) sony.Set_Graphic(item.sprite2, 80 + item.hits - 1);
+							if(item.hits > 0 && item.sprite2 != -1) sony.Set_Graphic(item.sprite2, Sony.SPRITE_ICON_1 + item.hits - 1);
 							sony.Alpha(item.sprite, 255);
-							sounds.Play(BLAM3, 120, 0);
-							sony.Scale(sony.Colour(sony.Add(29, item.x, (int)item.y, 0), cols[(int)current_colour]), 1.0f, 1.0f);
+							sounds.Play(Sounds.SOUND_SELECT_POD, 120, 0);
+							sony.Scale(sony.Colour(sony.Add(Sony.SPRITE_HIGHLIGHT, item.x, (int)item.y, 0), cols[(int)current_colour]), 1.0f, 1.0f);
 							if(current_tutorial == TUTORIAL.MISSED) {
 								current_tutorial = TUTORIAL.NONE;
 								conditional_messages[8] = 1;
@@ -1083,7 +1083,7 @@ namespace First
 						// by the selected bar in the same pass, or a later one if bars come after
 						// wheels in the list.
 						if(item.hits <= 0 && boost == 0) {
-							sounds.Play(BLAM3, 120, 0);
+							sounds.Play(Sounds.SOUND_SELECT_POD, 120, 0);
 							// An earlier tap gives a bigger boost. Frames run 0 to 63, so tapping
 							// at frame 16 with item.boost 2 gives 2 * (48/64) = 1.5, and tapping
 							// at frame 60 gives 0.125.
@@ -1096,7 +1096,7 @@ namespace First
 							// Setting frame to 63 forces the end-of-line branch below, so the
 							// wheel is removed in the same frame it is completed.
 							item.frame = 63;
-							sony.Scale(sony.Colour(sony.Add(29, item.x, (int)item.y, 0), cols[(int)current_colour]), 1.0f, 1.0f);
+							sony.Scale(sony.Colour(sony.Add(Sony.SPRITE_HIGHLIGHT, item.x, (int)item.y, 0), cols[(int)current_colour]), 1.0f, 1.0f);
 							
 							//Tutorial
 							if(Zone.current_zone == 0 && Scores.Get_Tutorial(0) == 0) {
@@ -1110,8 +1110,8 @@ namespace First
 							// Letting a wheel run out with no boost collected applies a suck to
 							// the selected bar and resets the combo count used by trophy 9.
 							if(boost == 0 && suck == false) {
-								sounds.Play(TUT_BAD, 120, 0);
-								sounds.Play(ARROW, 120, 0);
+								sounds.Play(Sounds.SOUND_GAUGE_DECREASE, 120, 0);
+								sounds.Play(Sounds.SOUND_POD_TIME_DEPLETED, 120, 0);
 								suck = true;
 								total_boosts = 0;
 								
@@ -1179,18 +1179,18 @@ namespace First
 
 						//Check touch
 						if(Detect_Touch(item)) {
-							sounds.Play(TUT_UNDETECTED, 120, 0);
+							sounds.Play(Sounds.SOUND_SELECT_BAD, 120, 0);
 							bad_powerup_hit = true;
 							item.frame = 63;
 							
 							total_boosts = 0;
-							sony.Colour(sony.Add(29, item.x, (int)item.y, 0), 0xFF222222);
+							sony.Colour(sony.Add(Sony.SPRITE_HIGHLIGHT, item.x, (int)item.y, 0), 0xFF222222);
 
-							if(Scores.Get_Trophy(FIVE) != 1000) {
-								Scores.Set_Trophy(FIVE, Scores.Get_Trophy(FIVE) + 1);
-								if(Scores.Get_Trophy(FIVE) >= TROPHY_12_BAD_POWERUPS) {
+							if(Scores.Get_Trophy(11) != 1000) {
+								Scores.Set_Trophy(11, Scores.Get_Trophy(11) + 1);
+								if(Scores.Get_Trophy(11) >= TROPHY_12_BAD_POWERUPS) {
 									message = Popup("#TROPHY_SHORT_12#", 10, 0xffffffff);
-									Scores.Set_Trophy(FIVE, 1000);
+									Scores.Set_Trophy(11, 1000);
 								}
 							}
 							
@@ -1234,11 +1234,11 @@ namespace First
 
 						//Check for touch
 						if(Detect_Touch(item)) {
-							sounds.Play(FREEZE, 120, 0);
+							sounds.Play(Sounds.SOUND_SELECT_POD_SPECIAL, 120, 0);
 							item.frame = 63;
 							gauge_freeze = 300;
 
-							sony.Colour(sony.Add(29, item.x, (int)item.y, 0), 0xFF222222);
+							sony.Colour(sony.Add(Sony.SPRITE_HIGHLIGHT, item.x, (int)item.y, 0), 0xFF222222);
 						}
 						
 						//End of line
@@ -1270,11 +1270,11 @@ namespace First
 	
 						//Check for touch
 						if(Detect_Touch(item)) {
-							sounds.Play(FREEZE, 120, 0);
+							sounds.Play(Sounds.SOUND_SELECT_POD_SPECIAL, 120, 0);
 							item.frame = 63;
 							clock_freeze = 300;
 							
-							sony.Colour(sony.Add(29, item.x, (int)item.y, 0), 0xFF222222);
+							sony.Colour(sony.Add(Sony.SPRITE_HIGHLIGHT, item.x, (int)item.y, 0), 0xFF222222);
 						}
 						
 						//End of line
@@ -1311,10 +1311,10 @@ namespace First
 						// Requires both halves tapped and more than 5 frames left. For example,
 						// two taps one frame apart give 10 - 1 = 9 > 5.
 						if(circle_pairs_master && circle_pairs_slave && circle_pairs > PAIRS_POWERUP_WINDOW && boost == 0) {
-							sounds.Play(BLAM3, 120, 0);
+							sounds.Play(Sounds.SOUND_SELECT_POD, 120, 0);
 							boost = item.boost * ((64 - item.frame) / 64);
 							item.frame = 63;
-							sony.Scale(sony.Colour(sony.Add(29, item.x, (int)item.y, 0), cols[(int)current_colour]), 1.0f, 1.0f);
+							sony.Scale(sony.Colour(sony.Add(Sony.SPRITE_HIGHLIGHT, item.x, (int)item.y, 0), cols[(int)current_colour]), 1.0f, 1.0f);
 							
 							if(Scores.Get_Trophy(7) != 1000) {
 								Scores.Set_Trophy(7, Scores.Get_Trophy(7) + 1);
@@ -1328,8 +1328,8 @@ namespace First
 						//End of line
 						if(item.frame >= 63) {
 							if(boost == 0 && suck == false) {
-								sounds.Play(TUT_BAD, 120, 0);
-								sounds.Play(ARROW, 120, 0);
+								sounds.Play(Sounds.SOUND_GAUGE_DECREASE, 120, 0);
+								sounds.Play(Sounds.SOUND_POD_TIME_DEPLETED, 120, 0);
 								suck = true;
 								total_boosts = 0;
 							}
@@ -1339,7 +1339,7 @@ namespace First
 							foreach(Game_Object i in objects) {
 								if(i.type == OBJECT_TYPE.PAIRS_WHEEL_SLAVE && i.ID == item.ID) {
 									deleted.AddLast(i);
-									sony.Scale(sony.Colour(sony.Add(29, i.x, (int)i.y, 0), cols[(int)current_colour]), 1.0f, 1.0f);
+									sony.Scale(sony.Colour(sony.Add(Sony.SPRITE_HIGHLIGHT, i.x, (int)i.y, 0), cols[(int)current_colour]), 1.0f, 1.0f);
 								}
 							}
 						}
@@ -1523,7 +1523,7 @@ namespace First
 			
 			//Bedlam
 			if(increase_wheels) {
-				sounds.Play(TUT_BEDLAM, 120, 0);
+				sounds.Play(Sounds.SOUND_POD_APPEARS, 120, 0);
 				Add(OBJECT_TYPE.WHEEL, 0, 0, current_colour);
 			}
 			
@@ -1558,19 +1558,19 @@ namespace First
 			
 			// 90 and 85 give hysteresis, so the wind-up and wind-down sounds do not retrigger
 			// while the charge hovers around one value.
-			if(total_charge >= WIND_UP_LEVEL && last_charge < WIND_UP_LEVEL) sounds.Play(29, 120, 0);
-			if(total_charge < WIND_DOWN_LEVEL && last_charge >= WIND_DOWN_LEVEL) sounds.Play(30, 120, 0);
+			if(total_charge >= WIND_UP_LEVEL && last_charge < WIND_UP_LEVEL) sounds.Play(Sounds.SOUND_WIND_UP, 120, 0);
+			if(total_charge < WIND_DOWN_LEVEL && last_charge >= WIND_DOWN_LEVEL) sounds.Play(Sounds.SOUND_WIND_DOWN, 120, 0);
 			
 			//Count down if past danger zone!
 			if(rock_bottom) {
 				bottom_timer++;
 				// The warning sound plays once per second while a gauge stays empty.
-				if(bottom_timer % 60 == 0) sounds.Play(6, 120, 0);
+				if(bottom_timer % 60 == 0) sounds.Play(Sounds.SOUND_LOW, 120, 0);
 				// At 60 frames a second, BOTTOM_MAX 5 allows 300 frames with a gauge in the bottom
 				// band. In the first zone an active tutorial holds off the loss.
 				if(bottom_timer > (BOTTOM_MAX * 60) && (current_tutorial == TUTORIAL.NONE || Zone.current_zone > 0)) {
 					Game_Over(GAME_OVER.BOTTOM);
-					sounds.Cancel(6);
+					sounds.Cancel(Sounds.SOUND_LOW);
 				}
 			}
 			else {
@@ -1579,12 +1579,12 @@ namespace First
 			
 			if(over_top) {
 				top_timer++;
-				if(top_timer % 60 == 0) sounds.Play(5, 120, 0);
+				if(top_timer % 60 == 0) sounds.Play(Sounds.SOUND_HIGH, 120, 0);
 				// Unlike the bottom check, any active tutorial holds off the top loss in every
 				// zone.
 				if(top_timer > (TOP_MAX * 60) && current_tutorial == TUTORIAL.NONE) {
 					Game_Over(GAME_OVER.TOP);
-					sounds.Cancel(5);
+					sounds.Cancel(Sounds.SOUND_HIGH);
 				}
 			}
 			else {
@@ -1650,7 +1650,7 @@ namespace First
 				item.y = wheels[node, 1];
 				item.speed = current_zone.min_rot_speed + (extra * current_zone.rotation_speed);
 				item.frame = 0;
-				item.sprite = sony.Add(6, (int)item.x, (int)item.y, 0);
+				item.sprite = sony.Add(Sony.SPRITE_BUTTON, (int)item.x, (int)item.y, 0);
 				item.sprite2 = -1;
 				sony.Colour(item.sprite, cols[(int)colour]);
 				item.colour = cols[(int)colour];
@@ -1664,20 +1664,20 @@ namespace First
 						Add(OBJECT_TYPE.BAD_WHEEL, (int)item.x, (int)item.y, colour);
 					}
 					else if(next_powerup == POWERUPS.ARROWS) {
-						sounds.Play(TUT_CLOCK_FREEZE, 120, 0);
+						sounds.Play(Sounds.SOUND_BEEP_ARROWS, 120, 0);
 						// An arrow wheel is drawn on one node but must be hit at the node
 						// Choose_Arrow returns, because Detect_Touch uses offset.
 						item.offset = Choose_Arrow(node, ref item.sprite2);
 						item.sprite2 = sony.Alpha(sony.Add(item.sprite2, (int)item.x, (int)item.y, 0), 0);
 					}
 					else if(next_powerup >= POWERUPS.TWO && next_powerup <= POWERUPS.FIVE) {
-						sounds.Play(26, 120, 0);
+						sounds.Play(Sounds.SOUND_BEEP_NUMBERS, 120, 0);
 						// Multi-hit wheels need one more tap than the powerup value and give a
 						// boost of the same size.
 						item.boost = 2 + (int)next_powerup - 1;
 						item.speed = NODE_BOOSTER;
 						item.hits = 2 + (int)next_powerup - 1;
-						item.sprite2 = sony.Alpha(sony.Add(81 + (int)next_powerup - 1, (int)item.x, (int)item.y, 0), 0);
+						item.sprite2 = sony.Alpha(sony.Add(Sony.SPRITE_ICON_2 + (int)next_powerup - 1, (int)item.x, (int)item.y, 0), 0);
 						
 					}
 					else if(next_powerup == POWERUPS.PAIRS) {
@@ -1688,15 +1688,15 @@ namespace First
 						pairs = 1;
 						item.ID = pairs;
 						next_pairs_icon = random.Next(3);
-						sounds.Play(27, 120, 0);
+						sounds.Play(Sounds.SOUND_BEEP_PAIRS, 120, 0);
 						item.type = OBJECT_TYPE.PAIRS_WHEEL;
 						item.speed = current_zone.rotation_speed;
 						if(next_pairs_icon == 0) 
-							item.sprite2 = sony.Alpha(sony.Add(216, (int)item.x, (int)item.y, 0), 0);
+							item.sprite2 = sony.Alpha(sony.Add(Sony.SPRITE_ICON_PAIRS, (int)item.x, (int)item.y, 0), 0);
 						if(next_pairs_icon == 1) 
-							item.sprite2 = sony.Alpha(sony.Add(211, (int)item.x, (int)item.y, 0), 0);
+							item.sprite2 = sony.Alpha(sony.Add(Sony.SPRITE_ICON_DIAMOND, (int)item.x, (int)item.y, 0), 0);
 						if(next_pairs_icon == 2) 
-							item.sprite2 = sony.Alpha(sony.Add(213, (int)item.x, (int)item.y, 0), 0);
+							item.sprite2 = sony.Alpha(sony.Add(Sony.SPRITE_ICON_STAR, (int)item.x, (int)item.y, 0), 0);
 						Add(OBJECT_TYPE.PAIRS_WHEEL_SLAVE, (int)item.x, (int)item.y, colour);
 					}
 					else if(next_powerup == POWERUPS.SCORE) {
@@ -1706,7 +1706,7 @@ namespace First
 						Add(OBJECT_TYPE.FREEZE_WHEEL, (int)item.x, (int)item.y, colour);
 					}
 					else if(next_powerup == POWERUPS.BEDLAM) {
-						sounds.Play(28, 120, 0);
+						sounds.Play(Sounds.SOUND_BEEP_SEQUENCE, 120, 0);
 						item.speed = current_zone.rotation_speed;
 						next_bedlam_wheel = 0;
 						
@@ -1717,7 +1717,7 @@ namespace First
 						Add(OBJECT_TYPE.BEDLAM1_WHEEL, (int)item.x, (int)item.y, colour);
 					}
 					else if(next_powerup == POWERUPS.BEDLAM_REVERSE) {
-						sounds.Play(28, 120, 0);
+						sounds.Play(Sounds.SOUND_BEEP_SEQUENCE, 120, 0);
 						item.speed = current_zone.rotation_speed;
 						next_bedlam_wheel = 0;
 						item.type = OBJECT_TYPE.INVISI_WHEEL;
@@ -1766,7 +1766,7 @@ namespace First
 				item.y = wheels[node, 1];
 				item.speed = current_zone.rotation_speed;
 				item.frame = 0;
-				item.sprite = sony.Add(6, (int)item.x, (int)item.y, 0);
+				item.sprite = sony.Add(Sony.SPRITE_BUTTON, (int)item.x, (int)item.y, 0);
 				item.sprite2 = -1;
 				sony.Colour(item.sprite, cols[(int)colour]);
 				item.colour = cols[(int)colour];
@@ -1781,14 +1781,14 @@ namespace First
 				Get_Event(ref node, ref extra);
 				
 				//Which node do we create this on about?
-				sounds.Play(25, 120, 0);
+				sounds.Play(Sounds.SOUND_BEEP_BAD, 120, 0);
 				item.delay = DELAY_BEFORE_POWERUP;
 				item.x = wheels[node, 0];
 				item.y = wheels[node, 1];
 				item.speed = 1.25f;
 				item.frame = 0;
-				item.sprite = sony.Add(6, (int)item.x, (int)item.y, 0);
-				item.sprite2 = sony.Add(212, (int)item.x, (int)item.y, 0);
+				item.sprite = sony.Add(Sony.SPRITE_BUTTON, (int)item.x, (int)item.y, 0);
+				item.sprite2 = sony.Add(Sony.SPRITE_ICON_SKULL, (int)item.x, (int)item.y, 0);
 				sony.Colour(item.sprite, cols[(int)colour]);
 				item.colour = cols[(int)colour];
 				sony.Alpha(item.sprite, 0);
@@ -1802,14 +1802,14 @@ namespace First
 				node = -1;
 				Get_Event(ref node, ref extra);
 				
-				sounds.Play(28, 120, 0);
+				sounds.Play(Sounds.SOUND_BEEP_SEQUENCE, 120, 0);
 				item.delay = DELAY_BEFORE_POWERUP;
 				item.x = wheels[node, 0];
 				item.y = wheels[node, 1];
 				item.speed = 2;
 				item.frame = 0;
-				item.sprite = sony.Add(6, (int)item.x, (int)item.y, 0);
-				item.sprite2 = sony.Add(227, (int)item.x, (int)item.y, 0);
+				item.sprite = sony.Add(Sony.SPRITE_BUTTON, (int)item.x, (int)item.y, 0);
+				item.sprite2 = sony.Add(Sony.SPRITE_ICON_FREEZE, (int)item.x, (int)item.y, 0);
 				sony.Colour(item.sprite, cols[0]);
 				item.colour = cols[(int)colour];
 				sony.Alpha(item.sprite, 0);
@@ -1822,14 +1822,14 @@ namespace First
 				node = -1;
 				Get_Event(ref node, ref extra);
 				
-				sounds.Play(28, 120, 0);
+				sounds.Play(Sounds.SOUND_BEEP_SEQUENCE, 120, 0);
 				item.delay = DELAY_BEFORE_POWERUP;
 				item.x = wheels[node, 0];
 				item.y = wheels[node, 1];
 				item.speed = 2;
 				item.frame = 0;
-				item.sprite = sony.Add(6, (int)item.x, (int)item.y, 0);
-				item.sprite2 = sony.Add(228, (int)item.x, (int)item.y, 0);
+				item.sprite = sony.Add(Sony.SPRITE_BUTTON, (int)item.x, (int)item.y, 0);
+				item.sprite2 = sony.Add(Sony.SPRITE_ICON_SCORE, (int)item.x, (int)item.y, 0);
 				sony.Colour(item.sprite, cols[0]);
 				item.colour = cols[(int)colour];
 				sony.Alpha(item.sprite, 0);
@@ -1849,13 +1849,13 @@ namespace First
 				item.speed = current_zone.rotation_speed;
 				item.frame = 0;
 				item.hits = 1;
-				item.sprite = sony.Add(6, (int)item.x, (int)item.y, 0);
+				item.sprite = sony.Add(Sony.SPRITE_BUTTON, (int)item.x, (int)item.y, 0);
 				if(next_pairs_icon == 0) 
-					item.sprite2 = sony.Alpha(sony.Add(216, (int)item.x, (int)item.y, 0), 0);
+					item.sprite2 = sony.Alpha(sony.Add(Sony.SPRITE_ICON_PAIRS, (int)item.x, (int)item.y, 0), 0);
 				if(next_pairs_icon == 1) 
-					item.sprite2 = sony.Alpha(sony.Add(211, (int)item.x, (int)item.y, 0), 0);
+					item.sprite2 = sony.Alpha(sony.Add(Sony.SPRITE_ICON_DIAMOND, (int)item.x, (int)item.y, 0), 0);
 				if(next_pairs_icon == 2) 
-					item.sprite2 = sony.Alpha(sony.Add(213, (int)item.x, (int)item.y, 0), 0);
+					item.sprite2 = sony.Alpha(sony.Add(Sony.SPRITE_ICON_STAR, (int)item.x, (int)item.y, 0), 0);
 				sony.Colour(item.sprite, cols[(int)colour]);
 				item.colour = cols[(int)colour];
 				sony.Alpha(item.sprite, 0);
@@ -1896,12 +1896,12 @@ namespace First
 				// (50/25) = 0.1 per frame and node_drainer = 1.5 / (50/25) = 0.75.
 				node_booster = NODE_BOOSTER / (50f / item.contribution);
 				
-				item.sprite = sony.Add(30, (int)item.x, (int)item.y, 0);
-				item.sprite2 = sony.Add(31, (int)item.x, (int)item.y, 0);
-				item.fill = sony.Add(46 + (int)colour - 1, (int)item.x, (int)item.y + 110, 0);
+				item.sprite = sony.Add(Sony.SPRITE_BAR_0, (int)item.x, (int)item.y, 0);
+				item.sprite2 = sony.Add(Sony.SPRITE_BAR_1, (int)item.x, (int)item.y, 0);
+				item.fill = sony.Add(Sony.SPRITE_FILL_0 + (int)colour - 1, (int)item.x, (int)item.y + 110, 0);
 				sony.Scale(item.fill, 2.0f, 1.0f);
-				item.top = sony.Colour(sony.Add(53, (int)item.x, (int)item.y - 201, 0), 0x00ffffff);
-				item.bottom = sony.Colour(sony.Add(52, (int)item.x, (int)item.y + 214, 0), 0x00ffffff);
+				item.top = sony.Colour(sony.Add(Sony.SPRITE_WARNING_TOP, (int)item.x, (int)item.y - 201, 0), 0x00ffffff);
+				item.bottom = sony.Colour(sony.Add(Sony.SPRITE_WARNING_BOTTOM, (int)item.x, (int)item.y + 214, 0), 0x00ffffff);
 				
 				//Calculate the size of the needle to show the required points!
 				sony.Set_Position(item.fill, item.x, (((item.y - (item.needle * 366)) + 193) + 690) / 2);
@@ -1932,7 +1932,7 @@ namespace First
 			case OBJECT_TYPE.NODE: //Node
 				item.x = x;
 				item.y = y;
-				item.sprite = sony.Add(45, (int)item.x, (int)item.y, 0);
+				item.sprite = sony.Add(Sony.SPRITE_NODE, (int)item.x, (int)item.y, 0);
 				sony.Colour(item.sprite, cols[(int)colour]);
 				sony.Alpha(item.sprite, 0);
 				item.colour = cols[(int)colour];
@@ -1943,7 +1943,7 @@ namespace First
 			case OBJECT_TYPE.TIMER: //Timer
 				item.x = x;
 				item.y = y;
-				item.sprite = sony.Add(43, (int)item.x, (int)item.y, 0);
+				item.sprite = sony.Add(Sony.SPRITE_TIME, (int)item.x, (int)item.y, 0);
 				timer = 0;
 				score = 0;
 				break;
@@ -1953,7 +1953,7 @@ namespace First
 			case OBJECT_TYPE.TOTAL: //Total
 				item.x = x;
 				item.y = y;
-				item.sprite = sony.Add(44, (int)item.x, (int)item.y, 0);
+				item.sprite = sony.Add(Sony.SPRITE_VOLTS, (int)item.x, (int)item.y, 0);
 				
 				break;
 			#endregion
@@ -1965,14 +1965,14 @@ namespace First
 				
 				// The reactor is drawn grey unless the zone status is 2.
 				if(AppMain.Zone_Status(Zone.current_zone, false, 0) != 2) {
-					item.sprite = sony.Colour(sony.Scale(sony.Add(89, (int)item.x, (int)item.y, 0), 1.0f, 1.0f), 0xFF777777);
+					item.sprite = sony.Colour(sony.Scale(sony.Add(Sony.SPRITE_POWER_STATION, (int)item.x, (int)item.y, 0), 1.0f, 1.0f), 0xFF777777);
 				}
 				else {
-					item.sprite = sony.Scale(sony.Add(89, (int)item.x, (int)item.y, 0), 1.0f, 1.0f);
+					item.sprite = sony.Scale(sony.Add(Sony.SPRITE_POWER_STATION, (int)item.x, (int)item.y, 0), 1.0f, 1.0f);
 				}
 				// The glow sprite starts transparent. Its colour is set each frame from a bar that
 				// is in band, or zero if none is.
-				item.sprite2 = sony.Alpha(sony.Scale(sony.Add(90, (int)item.x, (int)item.y, 0), 1.0f, 1.0f), 0x0);
+				item.sprite2 = sony.Alpha(sony.Scale(sony.Add(Sony.SPRITE_POWER_STATION_LECCY, (int)item.x, (int)item.y, 0), 1.0f, 1.0f), 0x0);
 				
 				break;
 			#endregion
@@ -1992,15 +1992,15 @@ namespace First
 			Game_Object item = new Game_Object();
 			item.type = OBJECT_TYPE.MESSAGE;
 			item.frame = time + MESSAGE_HOLD;
-			item.sprite = sony.Scale(sony.Add(231, 419, sony.SY(29), 0), 0.7f, 0.75f);
-			item.sprite2 = sony.Scale(sony.Add(231, 777, sony.SY(29), 0), -0.7f, 0.75f);
+			item.sprite = sony.Scale(sony.Add(Sony.SPRITE_MESSAGE, 419, sony.SY(29), 0), 0.7f, 0.75f);
+			item.sprite2 = sony.Scale(sony.Add(Sony.SPRITE_MESSAGE, 777, sony.SY(29), 0), -0.7f, 0.75f);
 			item.active = true;
 			item.colour = colour;
 			item.message = message;
 			
 			// Any message containing TROPHY gets the trophy icon and the unlocked suffix.
 			if(message.IndexOf("TROPHY") > -1) {
-				item.needle_sprite = sony.Scale(sony.Add(27, sony.SX(23), sony.SY(29), 0), 0.5f, 0.5f);
+				item.needle_sprite = sony.Scale(sony.Add(Sony.SPRITE_TROPHY_ON, sony.SX(23), sony.SY(29), 0), 0.5f, 0.5f);
 				item.message += " #TROPHY_UNLOCKED#";
 			}
 			else 
@@ -2023,69 +2023,69 @@ namespace First
 			switch(which) {
 				case 0:
 					if(random_number < 0.50f) {
-						sprite = 68;
+						sprite = Sony.SPRITE_ICON_RIGHT_0;
 						option = 3;
 					}
 					else  {
-						sprite = 86;
+						sprite = Sony.SPRITE_ICON_DIAG_2;
 						option = 1;
 					}
 					break;
 				case 1 :
 					if(random_number < 0.33f) {
-						sprite = 68;
+						sprite = Sony.SPRITE_ICON_RIGHT_0;
 						option = 4;
 					}
 					else if(random_number < 0.66f) {
-						sprite = 87;
+						sprite = Sony.SPRITE_ICON_DIAG_3;
 						option = 0;
 					}
 					else  {
-						sprite = WIND_DOWN_LEVEL;
+						sprite = Sony.SPRITE_ICON_DIAG_1;
 						option = 2;
 					}
 					break;
 				case 2:
 					if(random_number < 0.50f) {
-						sprite = 68;
+						sprite = Sony.SPRITE_ICON_RIGHT_0;
 						option = 5;
 					}
 					else  {
-						sprite = 88;
+						sprite = Sony.SPRITE_ICON_DIAG_4;
 						option = 1;
 					}
 					break;
 				case 3:
 					if(random_number < 0.50f) {
-						sprite = 62;
+						sprite = Sony.SPRITE_ICON_LEFT_0;
 						option = 0;
 					}
 					else  {
-						sprite = WIND_DOWN_LEVEL;
+						sprite = Sony.SPRITE_ICON_DIAG_1;
 						option = 4;
 					}
 					break;
 				case 4:
 					if(random_number < 0.33f) {
-						sprite = 62;
+						sprite = Sony.SPRITE_ICON_LEFT_0;
 						option = 1;
 					}
 					else if(random_number < 0.66f) {
-						sprite = 88;
+						sprite = Sony.SPRITE_ICON_DIAG_4;
 						option = 3;
 					}
 					else  {
-						sprite = 86;
+						sprite = Sony.SPRITE_ICON_DIAG_2;
 						option = 5;
 					}
 					break;
 				case 5:
 					if(random_number < 0.50f) {
-						sprite = 62;
+						sprite = Sony.SPRITE_ICON_LEFT_0;
 						option = 2;
 					}
 					else  {
-						sprite = 87;
+						sprite = Sony.SPRITE_ICON_DIAG_3;
 						option = 4;
 					}
 					break;
@@ -2340,14 +2340,14 @@ namespace First
 		public void Check_Shoulder_Buttons() {
 			if(Joypad.l == true && Joypad.l_old == false && (int)current_colour > 1) {
 				current_colour = (COLOURS)((int)current_colour - 1);				
-				sounds.Play(0, 120, 0);
+				sounds.Play(Sounds.SOUND_MENU_MOVE, 120, 0);
 			}
 				
 			// Colours run from 1 up to the zone's colour count; the shoulder buttons never step
 			// outside that range.
 			if(Joypad.r == true && Joypad.r_old == false && (int)current_colour < 6 && (int)current_colour < current_zone.max_colours) {
 				current_colour = (COLOURS)((int)current_colour + 1);
-				sounds.Play(0, 120, 0);
+				sounds.Play(Sounds.SOUND_MENU_MOVE, 120, 0);
 			}
 		}
 		

@@ -187,7 +187,7 @@ namespace First
 				if ( trigger_menu_music == 0 )
 				{
 					music_off = false;
-					sounds.Music_Load(0);
+					sounds.Music_Load(Sounds.TUNE_0);
 				}
 			}
 
@@ -271,22 +271,22 @@ namespace First
 							// name entry.
 							if ( Scores.new_score == -1 )
 							{
-								Add_Button(  3, 4, 5, 
+								Add_Button(  Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 											SX(50), 450, 600, 80, BUTTONS.START, 
 											4294229694u, 2, "#PLAY_AGAIN#", 
 											1.0f );
-								Add_Button(  3, 4, 5, 
+								Add_Button(  Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 											SX(50), 550, 600, 80, BUTTONS.SCORES, 
 											4294229694u, 2, "#SCORES#", 
 											1.0f );
-								Add_Button(  3, 4, 5, 
+								Add_Button(  Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 											SX(50), 650, 600, 80, BUTTONS.BACK, 
 											4294229694u, 2, "#LEVEL_SELECT#", 
 											1.0f );
 							}
 							else
 							{
-								Add_Button(  3, 4, 5, 
+								Add_Button(  Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 											SX(50), 650, 600, 80, BUTTONS.BACK, 
 											4294229694u, 2, "#OK#", 
 											1.0f );
@@ -295,7 +295,7 @@ namespace First
 
 						if ( test == BUTTONS.START )
 						{
-							sony.Create(0, "screen_game.png");
+							sony.Create(Sony.SPRITE_SCREEN, "screen_game.png");
 							current_state = STATES.PLAY;
 							System.Console.WriteLine("starting zone " + Zone.current_zone);
 							// Game tracks 1..4 cycle by zone, e.g. zone 5 plays track 2.
@@ -361,7 +361,7 @@ namespace First
 				{
 					if ( test == BUTTONS.START )
 					{
-						sony.Create(0, "screen_game.png");
+						sony.Create(Sony.SPRITE_SCREEN, "screen_game.png");
 						current_state = STATES.PLAY;
 						sounds.Music_Load(1+Zone.current_zone%4);
 						music_off = false;
@@ -407,7 +407,7 @@ namespace First
 
 						if ( music_off )
 						{
-							sounds.Music_Load(0);
+							sounds.Music_Load(Sounds.TUNE_0);
 							music_off = false;
 						}
 					}
@@ -440,7 +440,7 @@ namespace First
 					}
 					if ( test == BUTTONS.START )
 					{
-						sony.Create(0, "screen_game.png");
+						sony.Create(Sony.SPRITE_SCREEN, "screen_game.png");
 						sounds.Music_Load(1+Zone.current_zone%4);
 						current_state = STATES.PLAY;
 					}
@@ -456,7 +456,7 @@ namespace First
 
 						if ( music_off )
 						{
-							sounds.Music_Load(0);
+							sounds.Music_Load(Sounds.TUNE_0);
 							music_off = false;
 						}
 					}
@@ -475,21 +475,21 @@ namespace First
 
 					if ( test == BUTTONS.GO )
 					{
-						sony.Create(0, "screen_game.png");
+						sony.Create(Sony.SPRITE_SCREEN, "screen_game.png");
 						current_state = STATES.PLAY;
 						Zone.current_zone = currently_selected_level;
 						sounds.Music_Load(1+Zone.current_zone%4);
-						sounds.Play(7, 120, 0);
+						sounds.Play(Sounds.SOUND_BUTTON_ACTION, 120, 0);
 						music_off = false;
 						trigger_menu_music = 0;
 					}
 
 					if ( test == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
 					{
-						sony.Create(0, "screen_menu.png");
+						sony.Create(Sony.SPRITE_SCREEN, "screen_menu.png");
 						current_state = STATES.MAIN_MENU;
 						Redraw();
-						sounds.Play(8, 120, 0);
+						sounds.Play(Sounds.SOUND_BUTTON_CANCEL, 120, 0);
 					}
 
 					if ( test == BUTTONS.LEFT )
@@ -543,7 +543,7 @@ namespace First
 							}
 						}
 						Redraw();
-						sounds.Play(7, 120, 0);
+						sounds.Play(Sounds.SOUND_BUTTON_ACTION, 120, 0);
 					}
 
 					if ( test == BUTTONS.OPTIONS )
@@ -594,7 +594,7 @@ namespace First
 					if ( test == BUTTONS.START || dead_timer < 0 )
 					{
 						dead_timer = 0;
-						sony.Create(0, "screen_menu.png");
+						sony.Create(Sony.SPRITE_SCREEN, "screen_menu.png");
 						Sony.gravity = 0.04f;
 						current_state = STATES.MAIN_MENU;
 						if ( first_time_played )
@@ -774,7 +774,7 @@ namespace First
 						Clear_Buttons(CLEAR.BOTH);
 						// Choosing a language rebuilds the screen in place, so the title and
 						// labels appear in the new language without leaving the state.
-						sony.Add(0, SX(50), SY(50), 0);
+						sony.Add(Sony.SPRITE_SCREEN, SX(50), SY(50), 0);
 
 						if ( Scores.language == (int)LANGUAGE.FRANCE )
 						{
@@ -801,29 +801,29 @@ namespace First
 							fonts.Centre(1, Translation.Get_Menu_Name(4), 12, 1, 0, 4294957785u);
 						}
 
-						Add_Button( 3, 4, 5, 
+						Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 									SX(50), 200, 600, 80, BUTTONS.UK, 
 									4294229694u, 2, Translation.Get_Menu_Name(0), 
 									1.0f );
-						Add_Button( 3, 4, 5, 
+						Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 									SX(50), 310, 600, 80, BUTTONS.ITALY, 
 									4294229694u, 2, Translation.Get_Menu_Name(2),
 									1.0f );
-						Add_Button( 3, 4, 5, 
+						Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 									SX(50), 420, 600, 80, BUTTONS.GERMANY, 
 									4294229694u, 2, Translation.Get_Menu_Name(3), 
 									1.0f );
-						Add_Button( 3, 4, 5, 
+						Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 									SX(50), 530, 600, 80, BUTTONS.SPAIN, 
 									4294229694u, 2, Translation.Get_Menu_Name(4), 
 									1.0f );
-						Add_Button( 3, 4, 5, 
+						Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 									SX(50), 640, 600, 80, BUTTONS.FRANCE, 
 									4294229694u, 2, Translation.Get_Menu_Name(1), 
 									1.0f );
 
-						Add_Button(  15, 17, 16, 
-									SX(8.5f), MAX_BUTTONS, 256, 128, BUTTONS.BACK );
+						Add_Button(  Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
+									SX(8.5f), 50, 256, 128, BUTTONS.BACK );
 
 						Lightning();
 					}
@@ -1018,15 +1018,15 @@ namespace First
 
 						Lightning();
 
-						Add_Button(  15, 17, 16, 
-									SX(8.5f), MAX_BUTTONS, 256, 128, BUTTONS.BACK
+						Add_Button(  Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
+									SX(8.5f), 50, 256, 128, BUTTONS.BACK
 								   );
 
-						Add_Button(  9, 10, 34, 
+						Add_Button(  Sony.SPRITE_ARROW_LEFT, Sony.SPRITE_ARROW_LEFT_PRESSED, Sony.SPRITE_ARROW_LEFT_ON, 
 									SX(10), 360, 128, 128, BUTTONS.LEFT
 								   );
 
-						Add_Button(  11, 12, 35, 
+						Add_Button(  Sony.SPRITE_ARROW_RIGHT, Sony.SPRITE_ARROW_RIGHT_PRESSED, Sony.SPRITE_ARROW_RIGHT_ON, 
 									SX(100-9.7f), 360, 128, 128, BUTTONS.RIGHT
 								   );
 					}
@@ -1047,15 +1047,15 @@ namespace First
 
 						Lightning();
 
-						Add_Button(  15, 17, 16, 
-									SX(8.5f), MAX_BUTTONS, 256, 128, BUTTONS.BACK
+						Add_Button(  Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
+									SX(8.5f), 50, 256, 128, BUTTONS.BACK
 								   );
 
-						Add_Button(  9, 10, 34, 
+						Add_Button(  Sony.SPRITE_ARROW_LEFT, Sony.SPRITE_ARROW_LEFT_PRESSED, Sony.SPRITE_ARROW_LEFT_ON, 
 									SX(10), 360, 128, 128, BUTTONS.LEFT
 								);
 
-						Add_Button(  11, 12, 35, 
+						Add_Button(  Sony.SPRITE_ARROW_RIGHT, Sony.SPRITE_ARROW_RIGHT_PRESSED, Sony.SPRITE_ARROW_RIGHT_ON, 
 									SX(100-9.7f), 360, 128, 128, BUTTONS.RIGHT
 								   );
 					}
@@ -1070,15 +1070,15 @@ namespace First
 
 						Lightning();
 
-						Add_Button(  15, 17, 16, 
-									SX(8.5f), MAX_BUTTONS, 256, 128, BUTTONS.BACK
+						Add_Button(  Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
+									SX(8.5f), 50, 256, 128, BUTTONS.BACK
 								   );
 
-						Add_Button(  9, 10, 34, 
+						Add_Button(  Sony.SPRITE_ARROW_LEFT, Sony.SPRITE_ARROW_LEFT_PRESSED, Sony.SPRITE_ARROW_LEFT_ON, 
 									SX(10), 360, 128, 128, BUTTONS.LEFT
 								   );
 
-						Add_Button(  11, 12, 35, 
+						Add_Button(  Sony.SPRITE_ARROW_RIGHT, Sony.SPRITE_ARROW_RIGHT_PRESSED, Sony.SPRITE_ARROW_RIGHT_ON, 
 									SX(100-9.7f), 360, 128, 128, BUTTONS.RIGHT
 								   );
 					}
@@ -1093,15 +1093,15 @@ namespace First
 
 						Lightning();
 
-						Add_Button(  15, 17, 16, 
-									SX(8.5f), MAX_BUTTONS, 256, 128, BUTTONS.BACK
+						Add_Button(  Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
+									SX(8.5f), 50, 256, 128, BUTTONS.BACK
 								   );
 
-						Add_Button(  9, 10, 34, 
+						Add_Button(  Sony.SPRITE_ARROW_LEFT, Sony.SPRITE_ARROW_LEFT_PRESSED, Sony.SPRITE_ARROW_LEFT_ON, 
 									SX(10), 360, 128, 128, BUTTONS.LEFT
 								   );
 
-						Add_Button(  11, 12, 35, 
+						Add_Button(  Sony.SPRITE_ARROW_RIGHT, Sony.SPRITE_ARROW_RIGHT_PRESSED, Sony.SPRITE_ARROW_RIGHT_ON, 
 									SX(100-9.7f), 360, 128, 128, BUTTONS.RIGHT
 								   );
 					}
@@ -1116,15 +1116,15 @@ namespace First
 
 						Lightning();
 
-						Add_Button(  15, 17, 16, 
-									SX(8.5f), MAX_BUTTONS, 256, 128, BUTTONS.BACK
+						Add_Button(  Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
+									SX(8.5f), 50, 256, 128, BUTTONS.BACK
 								   );
 
-						Add_Button(  9, 10, 34, 
+						Add_Button(  Sony.SPRITE_ARROW_LEFT, Sony.SPRITE_ARROW_LEFT_PRESSED, Sony.SPRITE_ARROW_LEFT_ON, 
 									SX(10), 360, 128, 128, BUTTONS.LEFT
 								   );
 
-						Add_Button(  11, 12, 35, 
+						Add_Button(  Sony.SPRITE_ARROW_RIGHT, Sony.SPRITE_ARROW_RIGHT_PRESSED, Sony.SPRITE_ARROW_RIGHT_ON, 
 									SX(100-9.7f), 360, 128, 128, BUTTONS.RIGHT
 								   );
 					}
@@ -1140,14 +1140,14 @@ namespace First
 
 						Lightning();
 
-						Add_Button(  15, 17, 16, 
-									SX(8.5f), MAX_BUTTONS, 256, 128, BUTTONS.BACK );
+						Add_Button(  Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
+									SX(8.5f), 50, 256, 128, BUTTONS.BACK );
 
-						Add_Button(  9, 10, 34, 
+						Add_Button(  Sony.SPRITE_ARROW_LEFT, Sony.SPRITE_ARROW_LEFT_PRESSED, Sony.SPRITE_ARROW_LEFT_ON, 
 									SX(10), 360, 128, 128, BUTTONS.LEFT
 									);
 
-						Add_Button(  11, 12, 35, 
+						Add_Button(  Sony.SPRITE_ARROW_RIGHT, Sony.SPRITE_ARROW_RIGHT_PRESSED, Sony.SPRITE_ARROW_RIGHT_ON, 
 									SX(100-9.7f), 360, 128, 128, BUTTONS.RIGHT
 									);
 					}
@@ -1331,7 +1331,7 @@ namespace First
 
 				if ( d_p_a_d != current_selection )
 				{
-					sounds.Play(0, 120, 0);
+					sounds.Play(Sounds.SOUND_MENU_MOVE, 120, 0);
 				}
 			}
 
@@ -1437,7 +1437,7 @@ namespace First
 								{
 									if ( current_state != STATES.LEVEL_SELECT )
 									{
-										sounds.Play(8, 120, 0);
+										sounds.Play(Sounds.SOUND_BUTTON_CANCEL, 120, 0);
 									}
 								}
 								else
@@ -1450,7 +1450,7 @@ namespace First
 											{
 												if ( returnval != BUTTONS.QUIT_YES )
 												{
-													sounds.Play(7, 120, 0);
+													sounds.Play(Sounds.SOUND_BUTTON_ACTION, 120, 0);
 												}
 											}
 										}
@@ -1495,7 +1495,7 @@ namespace First
 							if ( Joypad.cross && !Joypad.cross_old )
 							{
 								returnval = buttons[i].transmit;
-								sounds.Play(7, 120, 0);
+								sounds.Play(Sounds.SOUND_BUTTON_ACTION, 120, 0);
 							}
 							// highlight takes the transmit value, not the array index.
 							highlight = (int)buttons[i].transmit;
@@ -1570,22 +1570,22 @@ namespace First
 			case STATES.WIN_NEXT:
 			{
 				sony.Clear();
-				sony.Create( 0, "screen_win.png" );
+				sony.Create( Sony.SPRITE_SCREEN, "screen_win.png" );
 				dead_timer = 400;
-				sony.Add ( 0, SX(50), SY(50), 0 );
+				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
-				pulsers[0] = sony.Colour(sony.Set_Rotation(sony.Add ( 164, SX(38), SY(25), 0 ), 126 * FMath.DegToRad), 4285005312u);
-				pulsers[1] = sony.Colour(sony.Set_Rotation(sony.Add ( 164, SX(63), SY(25), 0 ), 54 * FMath.DegToRad), 4294928127u);
+				pulsers[0] = sony.Colour(sony.Set_Rotation(sony.Add ( Sony.SPRITE_LINE, SX(38), SY(25), 0 ), 126 * FMath.DegToRad), 4285005312u);
+				pulsers[1] = sony.Colour(sony.Set_Rotation(sony.Add ( Sony.SPRITE_LINE, SX(63), SY(25), 0 ), 54 * FMath.DegToRad), 4294928127u);
 		
-				pulsers[2] = sony.Scale(sony.Colour(sony.Set_Rotation(sony.Add ( 164, SX(20), SY(54.5f), 0 ), 0 * FMath.DegToRad), 4294967142u ), 1.4f, 1.0f);
-				pulsers[3] = sony.Scale(sony.Colour(sony.Set_Rotation(sony.Add ( 164, SX(80), SY(54.5f), 0 ), 0 * FMath.DegToRad), 4281558783u ), 1.4f, 1.0f);
+				pulsers[2] = sony.Scale(sony.Colour(sony.Set_Rotation(sony.Add ( Sony.SPRITE_LINE, SX(20), SY(54.5f), 0 ), 0 * FMath.DegToRad), 4294967142u ), 1.4f, 1.0f);
+				pulsers[3] = sony.Scale(sony.Colour(sony.Set_Rotation(sony.Add ( Sony.SPRITE_LINE, SX(80), SY(54.5f), 0 ), 0 * FMath.DegToRad), 4281558783u ), 1.4f, 1.0f);
 		
-				pulsers[4] = sony.Colour(sony.Set_Rotation(sony.Add ( 164, SX(38), SY(83.5f), 0 ), 54 * FMath.DegToRad), 4278255615u);
-				pulsers[5] = sony.Colour(sony.Set_Rotation(sony.Add ( 164, SX(63), SY(84.0f), 0 ), 126 * FMath.DegToRad), 4294911919u);
+				pulsers[4] = sony.Colour(sony.Set_Rotation(sony.Add ( Sony.SPRITE_LINE, SX(38), SY(83.5f), 0 ), 54 * FMath.DegToRad), 4278255615u);
+				pulsers[5] = sony.Colour(sony.Set_Rotation(sony.Add ( Sony.SPRITE_LINE, SX(63), SY(84.0f), 0 ), 126 * FMath.DegToRad), 4294911919u);
 		
 		
-				sony.Add ( 91 + Zone.current_zone*6, SX(50), SY(50), 0 );
-				pulsers[6] = sony.Scale(sony.Colour(sony.Add( 90, SX(52), SY(50), 0 ), 4294967159u ), 2.0f, 2.0f);
+				sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + Zone.current_zone*6, SX(50), SY(50), 0 );
+				pulsers[6] = sony.Scale(sony.Colour(sony.Add( Sony.SPRITE_POWER_STATION_LECCY, SX(52), SY(50), 0 ), 4294967159u ), 2.0f, 2.0f);
 				
 				fonts.Centre(1, "#POWER_RESTORED#", 12, 1, 0, 4278190080u);
 			}
@@ -1593,10 +1593,10 @@ namespace First
 
 			case STATES.WIN_CONTINUE:
 			{
-				sony.Create( 0, "screen_menu.png" );
+				sony.Create( Sony.SPRITE_SCREEN, "screen_menu.png" );
 				Clear_Buttons(CLEAR.BOTH);
 
-				sony.Add ( 0, SX(50), SY(50), 0 );
+				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
 				if ( Scores.new_score == -1 )
 				{
@@ -1655,7 +1655,7 @@ namespace First
 		
 				// Each station owns a block of 6 sprite ids starting at 91. station_y nudges each
 				// one vertically by a percentage.
-				sony.Colour(sony.Add ( 91 + currently_selected_level*6, SX(50), 300.0f+SY(station_y[currently_selected_level])*scale, 0, scale ), uint.MaxValue );
+				sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, SX(50), 300.0f+SY(station_y[currently_selected_level])*scale, 0, scale ), uint.MaxValue );
 				
 				Lightning();
 			}
@@ -1663,10 +1663,10 @@ namespace First
 				
 			case STATES.WIN_PROFANITY:
 			{
-				sony.Create( 0, "screen_menu.png" );
+				sony.Create( Sony.SPRITE_SCREEN, "screen_menu.png" );
 				Clear_Buttons(CLEAR.BOTH);
 
-				sony.Add ( 0, SX(50), SY(50), 0 );
+				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
 				one = "#WELL_DONE#";
 				two = "#ERROR_TOORUDE#";
@@ -1675,7 +1675,7 @@ namespace First
 
 				fonts.Add_Multiline(2, two, SX(20), 240, SX(60), 1, 0, 4294229694u );
 
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 					SX(50), 650, 600, 80, BUTTONS.BACK,
 					4294229694u, 2, "#OK#", 1.0f );
 
@@ -1685,10 +1685,10 @@ namespace First
 
 			case STATES.ERROR_POST:
 			{
-				sony.Create( 0, "screen_menu.png" );
+				sony.Create( Sony.SPRITE_SCREEN, "screen_menu.png" );
 				Clear_Buttons(CLEAR.BOTH);
 
-				sony.Add ( 0, SX(50), SY(50), 0 );
+				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
 				one = "#SORRY#";
 				two = "#ERROR_POSTING#";
@@ -1697,7 +1697,7 @@ namespace First
 
 				fonts.Add_Multiline(2, two, SX(20), 240, SX(60), 1, 1, 4294229694u );
 
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 					SX(50), 650, 600, 80, BUTTONS.BACK, 
 					4294229694u, 2, "#OK#", 1.0f );
 
@@ -1707,10 +1707,10 @@ namespace First
 
 			case STATES.WIN_FAKE:
 			{
-				sony.Create( 0, "screen_menu.png" );
+				sony.Create( Sony.SPRITE_SCREEN, "screen_menu.png" );
 				Clear_Buttons(CLEAR.BOTH);
 
-				sony.Add ( 0, SX(50), SY(50), 0 );
+				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
 				one = "#YOU_DID_IT#";
 				two = "#NO_NEW_TIME#";
@@ -1718,13 +1718,13 @@ namespace First
 				four = "#BEST_TIME#";
 
 				// buttons
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 						SX(50), 450, 600, 80, BUTTONS.START, 
 						4294229694u, 2, "#RESTART#", 1.0f );
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 						SX(50), 550, 600, 80, BUTTONS.SCORES, 
 						4294229694u, 2, "#SCORES#", 1.0f );
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 					SX(50), 650, 600, 80, BUTTONS.BACK, 
 					4294229694u, 2, "#LEVEL_SELECT#", 1.0f );
 
@@ -1752,7 +1752,7 @@ namespace First
 
 				float scale = 0.7f;
 		
-				sony.Colour(sony.Add ( 91 + currently_selected_level*6, SX(50), 300.0f+SY(station_y[currently_selected_level])*scale, 0, scale ), uint.MaxValue );
+				sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, SX(50), 300.0f+SY(station_y[currently_selected_level])*scale, 0, scale ), uint.MaxValue );
 				
 				Lightning();
 			}
@@ -1764,7 +1764,7 @@ namespace First
 
 				Clear_Buttons(CLEAR.BOTH);
 
-				sony.Add ( 0, SX(50), SY(50), 0 );
+				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
 				// touching anywhere skips the startup screen
 				Add_Button(-1, -1, -1, SX(50), SY(50), 840, 560, BUTTONS.START, uint.MaxValue, 1.0f );
@@ -1777,7 +1777,7 @@ namespace First
 			case STATES.DEAD_BOTTOM:
 			case STATES.DEAD_TIME:
 			{
-				sony.Add ( 0, SX(50), SY(50), 0 );
+				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 				dead_timer = 0;
 			}
 				break;
@@ -1788,8 +1788,8 @@ namespace First
 			{
 				System.Console.WriteLine(current_state);
 				Clear_Buttons(CLEAR.BOTH);
-				sony.Create( 0, "screen_menu.png" );
-				sony.Add ( 0, SX(50), SY(50), 0 );
+				sony.Create( Sony.SPRITE_SCREEN, "screen_menu.png" );
+				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
 				two = "#GAME_OVER#";
 
@@ -1813,16 +1813,16 @@ namespace First
 
 				float scale = 0.7f;
 		
-				sony.Colour(sony.Add ( 91 + currently_selected_level*6, SX(50), 300.0f+SY(station_y[currently_selected_level])*scale, 0, scale ), 4286019447u );
+				sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, SX(50), 300.0f+SY(station_y[currently_selected_level])*scale, 0, scale ), 4286019447u );
 
 
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 						SX(50), 450, 600, 80, BUTTONS.START,
 						4294229694u, 2, "#TRY_AGAIN#", 1.0f );
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 						SX(50), 550, 600, 80, BUTTONS.SCORES, 
 						4294229694u, 2, "#SCORES#", 1.0f );
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 						SX(50), 650, 600, 80, BUTTONS.BACK,
 						4294229694u, 2, "#LEVEL_SELECT#", 1.0f );
 
@@ -1833,23 +1833,23 @@ namespace First
 			case STATES.MAIN_MENU:
 			{
 				Clear_Buttons(CLEAR.BOTH);
-				sony.Add ( 0, SX(50), SY(50), 0 );
+				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
 				fonts.Centre(1, "#MAIN_MENU#", 12, 1, 0, 4294957785u);
 
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 200, 600, 85, BUTTONS.PLAY,
 							4294229694u, 2, "#PLAY#", 1.0f );
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 310, 600, 85, BUTTONS.SCORES,
 							4294229694u, 2, "#SCORES#", 1.0f );
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 420, 600, 85, BUTTONS.TROPHIES,
 							4294229694u, 2, "#TROPHIES#", 1.0f );
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 530, 600, 85, BUTTONS.HELP,
 							4294229694u, 2, "#INSTRUCTIONS#", 1.0f );
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 640, 600, 85, BUTTONS.OPTIONS,
 							4294229694u, 2, "#OPTIONS#", 1.0f );
 
@@ -1860,7 +1860,7 @@ namespace First
 			case STATES.OPT_LANGUAGE:
 			{
 				Clear_Buttons(CLEAR.BOTH);
-				sony.Add ( 0, SX(50), SY(50), 0 );
+				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
 				// If no language has been elected yet, the first entry is used.
 				if ( Translation.elected_language == null )
@@ -1870,26 +1870,26 @@ namespace First
 
 				fonts.Centre(1, "#LANGUAGE#", 12, 1, 0, 4294957785u);
 
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 200, 600, 85, BUTTONS.UK,
 							4294229694u, 2, Translation.Get_Menu_Name(0), 1.0f );
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 310, 600, 85, BUTTONS.ITALY,
 							4294229694u, 2, Translation.Get_Menu_Name(2), 1.0f );
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 420, 600, 85, BUTTONS.GERMANY,
 							4294229694u, 2, Translation.Get_Menu_Name(3), 1.0f );
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 530, 600, 85, BUTTONS.SPAIN,
 							4294229694u, 2, Translation.Get_Menu_Name(4), 1.0f );
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 640, 600, 85, BUTTONS.FRANCE,
 							4294229694u, 2, Translation.Get_Menu_Name(1), 1.0f );
 
 				if ( current_state != STATES.LANGUAGE )
 				{
-					Add_Button(  15, 17, 16, 
-									SX(8.5f), MAX_BUTTONS, 256, 128, BUTTONS.BACK );
+					Add_Button(  Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
+									SX(8.5f), 50, 256, 128, BUTTONS.BACK );
 				}
 
 				Lightning();
@@ -1899,22 +1899,22 @@ namespace First
 			case STATES.OPT_EXTRAS:
 			{
 				Clear_Buttons(CLEAR.BOTH);
-				sony.Add ( 0, SX(50), SY(50), 0 );
+				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
 				fonts.Centre(1, "#MORE_GAMES#", 12, 1, 0, 4294957785u);
 
 				fonts.Centre(2, "#ALSO_BY_ELRATOR#", 150, 1, 0, 4294229694u);
 
 				fonts.Centre(3, "VELOCITY (PS VITA, PSP, PS3)", 250, 1, 0, 4294229694u);
-				Add_Button( 229, 229, 229, 
+				Add_Button( Sony.SPRITE_MORE_VELOCITY, Sony.SPRITE_MORE_VELOCITY, Sony.SPRITE_MORE_VELOCITY, 
 							SX(50), 370, 416, 102, BUTTONS.VELOCITY );
 
 				fonts.Centre(3, "COCONUT DODGE (PS VITA, PSP, PS3)", 490, 1, 0, 4294229694u);
-				Add_Button( 230, 230, 230, 
+				Add_Button( Sony.SPRITE_MORE_COCONUT, Sony.SPRITE_MORE_COCONUT, Sony.SPRITE_MORE_COCONUT, 
 							SX(50), 610, 416, 102, BUTTONS.COCONUT );
 
-				Add_Button(  15, 17, 16, 
-								SX(8.5f), MAX_BUTTONS, 256, 128, BUTTONS.BACK );
+				Add_Button(  Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
+								SX(8.5f), 50, 256, 128, BUTTONS.BACK );
 
 				Lightning();
 			}
@@ -1949,13 +1949,13 @@ namespace First
 
 				Lightning();
 				
-				Add_Button(  15, 17, 16, 
-								SX(8.5f), MAX_BUTTONS, 256, 128, BUTTONS.BACK );
+				Add_Button(  Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
+								SX(8.5f), 50, 256, 128, BUTTONS.BACK );
 				
-				Add_Button(  9, 10, 34, 
+				Add_Button(  Sony.SPRITE_ARROW_LEFT, Sony.SPRITE_ARROW_LEFT_PRESSED, Sony.SPRITE_ARROW_LEFT_ON, 
 								SX(10), 360, 128, 128, BUTTONS.LEFT
 							);
-				Add_Button(  11, 12, 35, 
+				Add_Button(  Sony.SPRITE_ARROW_RIGHT, Sony.SPRITE_ARROW_RIGHT_PRESSED, Sony.SPRITE_ARROW_RIGHT_ON, 
 								SX(100-9.7f), 360, 128, 128, BUTTONS.RIGHT
 							);
 			}
@@ -1964,43 +1964,43 @@ namespace First
 			case STATES.ERROR:
 			{
 				Clear_Buttons(CLEAR.BOTH);
-				sony.Add ( 0, SX(50), SY(50), 0 );
+				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
 				fonts.Centre(2, "ERROR: Unable to load save data", 240, 1, 0, uint.MaxValue );
 				fonts.Centre(2, "Will carry on regardless", 450, 1, 0, uint.MaxValue );
 
-				Add_Button(  15, 17, 16, 
-								SX(8.5f), MAX_BUTTONS, 256, 128, BUTTONS.BACK );
+				Add_Button(  Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
+								SX(8.5f), 50, 256, 128, BUTTONS.BACK );
 			}
 				break;
 
 			case STATES.OPTIONS:
 			{
 				Clear_Buttons(CLEAR.BOTH);
-				sony.Add ( 0, SX(50), SY(50), 0 );
+				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
 				fonts.Centre(1, "#OPTIONS#", 12, 1, 0, 4294957785u);
 
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 400, 600, 85, BUTTONS.LANGUAGE,
 							4294229694u, 2, "#LANGUAGE#", 1.0f );
 
 				Add_Button(  -1, -1, -1, SX(50), 260, 1, 1, BUTTONS.MUSIC );
 
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 510, 600, 85, BUTTONS.CREDITS,
 							4294229694u, 2, "#CREDITS#", 1.0f );
-				Add_Button( 3, 4, 5, 
+				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 620, 600, 85, BUTTONS.EXTRAS,
 							4294229694u, 2, "#MORE_GAMES#", 1.0f );
 			
-				Add_Button(  15, 17, 16, 
-								SX(8.5f), MAX_BUTTONS, 256, 128, BUTTONS.BACK );
+				Add_Button(  Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
+								SX(8.5f), 50, 256, 128, BUTTONS.BACK );
 
-				sony.Scale(sony.Add ( 18, SX(50), 260, 0 ), 2.0f, 2.0f );
-				music_bar = sony.Add ( 19, SX(50), 260, 0 );
+				sony.Scale(sony.Add ( Sony.SPRITE_MUSIC, SX(50), 260, 0 ), 2.0f, 2.0f );
+				music_bar = sony.Add ( Sony.SPRITE_MUSIC_2, SX(50), 260, 0 );
 				sony.Scale( music_bar, 2.0f, 2.0f );
-				music_ball = sony.Add ( 20, SX(20) + Scores.music*(SX(60)/128), 270, 0 );
+				music_ball = sony.Add ( Sony.SPRITE_MUSIC_BALL, SX(20) + Scores.music*(SX(60)/128), 270, 0 );
 
 				fonts.Centre(2, "#MUSIC#", 150, 1, 0, 4294229694u );
 
@@ -2046,7 +2046,7 @@ namespace First
 			case STATES.TROPHIES:
 			{
 				Clear_Buttons(CLEAR.BOTH);
-				sony.Add ( 0, SX(50), SY(50), 0 );
+				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 				
 				fonts.Centre(1, "#TROPHIES#", 12, 1, 0, 4294957785u);
 				
@@ -2059,19 +2059,19 @@ namespace First
 						// button value 35+index, which Update turns back with test-35.
 						if ( Scores.Get_Trophy(j+i*4) == 1000 )
 						{
-							Add_Button(  25, 26, 27, 
+							Add_Button(  Sony.SPRITE_TROPHY_LIGHT, Sony.SPRITE_TROPHY_DARK, Sony.SPRITE_TROPHY_ON, 
 								SX(27.5f) + j*SX(15), 270+(int)(170*i), 226, 226, (BUTTONS)(35+j+i*4) );
 						}
 						else
 						{
-							Add_Button(  26, 25, 28, 
+							Add_Button(  Sony.SPRITE_TROPHY_DARK, Sony.SPRITE_TROPHY_LIGHT, Sony.SPRITE_TROPHY_OFF, 
 								SX(27.5f) + j*SX(15), 270+(int)(170*i), 226, 226, (BUTTONS)(35+j+i*4) );
 						}
 					}
 				}
 
-				Add_Button(  15, 17, 16, 
-								SX(8.5f), MAX_BUTTONS, 256, 128, BUTTONS.BACK );
+				Add_Button(  Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
+								SX(8.5f), 50, 256, 128, BUTTONS.BACK );
 				
 				Lightning();
 			}
@@ -2081,19 +2081,19 @@ namespace First
 			{
 				Clear_Buttons(CLEAR.BOTH);
 
-				sony.Add ( 0, SX(50), SY(50), 0 );
+				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 				
 				for ( int i = 0; i < 4; i++ )
 				{
 					if ( Scores.Get_Trophy(i+8) == 1000 )
 					{
-						sony.Add ( 25, 
+						sony.Add ( Sony.SPRITE_TROPHY_LIGHT, 
 							(float)(SX(27.5f) + i*SX(15)), 
 							(610), 0  );
 					}
 					else
 					{
-						sony.Add ( 26, 
+						sony.Add ( Sony.SPRITE_TROPHY_DARK, 
 							(float)(SX(27.5f) + i*SX(15)), 
 							(610), 0  );
 					}
@@ -2101,18 +2101,18 @@ namespace First
 					
 				fonts.Centre(1, "#TROPHIES#", 12, 1, 0, 4294957785u);
 
-				sony.Add ( 42, SX(50), SY(50), 0 );
-				Add_Button( 22, 24, 23, 
+				sony.Add ( Sony.SPRITE_POPUP, SX(50), SY(50), 0 );
+				Add_Button( Sony.SPRITE_SMALL_BUTTON, Sony.SPRITE_SMALL_BUTTON_PRESSED, Sony.SPRITE_SMALL_BUTTON_ON, 
 					SX(50), SY(70), 400, 128, BUTTONS.CONFIRM, 
 					uint.MaxValue, 2, "#OK#", 1.0f );
 				
 				if ( Scores.Get_Trophy(current_trophy) == 1000 )
 				{
-					sony.Add ( 27, SX(30), SY(15), 0  );
+					sony.Add ( Sony.SPRITE_TROPHY_ON, SX(30), SY(15), 0  );
 				}
 				else
 				{
-					sony.Add ( 28, SX(30), SY(15), 0  );
+					sony.Add ( Sony.SPRITE_TROPHY_OFF, SX(30), SY(15), 0  );
 				}
 				fonts.Add(2, trophy_short[current_trophy], SX(43), SY(18), 1, 0, 4294229694u);
 
@@ -2139,10 +2139,10 @@ namespace First
 			case STATES.HELP15:
 			{
 				Clear_Buttons(CLEAR.BOTH);
-				sony.Add ( 0, SX(50), SY(50), 0 );
+				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
-				Add_Button(  15, 17, 16, 
-								SX(8.5f), MAX_BUTTONS, 256, 128, BUTTONS.BACK );
+				Add_Button(  Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
+								SX(8.5f), 50, 256, 128, BUTTONS.BACK );
 				
 				// The page counter comes from the enum order: HELP1..HELP15 must stay consecutive
 				// for this and for the ++/-- paging in Update.
@@ -2158,111 +2158,111 @@ namespace First
 				string t_str = "";
 				string d_str = "";
 				
-				int multiple = 0;
-				int emerge = 0;
+				int multiple = Sony.SPRITE_SCREEN;
+				int emerge = Sony.SPRITE_SCREEN;
 				
 				if ( current_state == STATES.HELP1 )
 				{
-					multiple = 186;
-					emerge = 187;
+					multiple = Sony.SPRITE_INSTRUCTION_01_A;
+					emerge = Sony.SPRITE_INSTRUCTION_01_B;
 					t_str = "#INS_TITLE_OVERVIEW#";
 					d_str = "#INS_BODY_OVERVIEW_" + ins_id + "#";
 				}
 				if ( current_state == STATES.HELP2 )
 				{
-					multiple = 197;
-					emerge = 186;
+					multiple = Sony.SPRITE_INSTRUCTION_08_B;
+					emerge = Sony.SPRITE_INSTRUCTION_01_A;
 					t_str = "#INS_TITLE_OVERVIEW#";
 					d_str = "#INS_BODY_OVERVIEW_" + ins_id + "#";
 				}
 				if ( current_state == STATES.HELP3 )
 				{
-					multiple = 188;
-					emerge = 189;
+					multiple = Sony.SPRITE_INSTRUCTION_03_A;
+					emerge = Sony.SPRITE_INSTRUCTION_03_B;
 					t_str = "#INS_TITLE_COLLECTING#";
 					d_str = "#INS_BODY_COLLECTING#";
 				}
 				if ( current_state == STATES.HELP4 )
 				{
-					multiple = 190;
-					emerge = 191;
+					multiple = Sony.SPRITE_INSTRUCTION_04_A;
+					emerge = Sony.SPRITE_INSTRUCTION_04_B;
 					t_str = "#INS_TITLE_BALANCING#";
 					d_str = "#INS_BODY_BALANCING#";
 				}
 				if ( current_state == STATES.HELP5 )
 				{
-					multiple = 192;
-					emerge = 193;
+					multiple = Sony.SPRITE_INSTRUCTION_05_A;
+					emerge = Sony.SPRITE_INSTRUCTION_05_B;
 					t_str = "#INS_TITLE_DRAINING#";
 					d_str = "#INS_BODY_DRAINING#";
 				}
 				if ( current_state == STATES.HELP6 )
 				{
-					multiple = 192;
-					emerge = 194;
+					multiple = Sony.SPRITE_INSTRUCTION_05_A;
+					emerge = Sony.SPRITE_INSTRUCTION_06_B;
 					t_str = "#INS_TITLE_OVERLOADING#";
 					d_str = "#INS_BODY_OVERLOADING#";
 				}
 				if ( current_state == STATES.HELP7 )
 				{
-					multiple = 195;
-					emerge = 194;
+					multiple = Sony.SPRITE_INSTRUCTION_07_A;
+					emerge = Sony.SPRITE_INSTRUCTION_06_B;
 					t_str = "#INS_TITLE_EMPTY#";
 					d_str = "#INS_BODY_EMPTY#";
 				}
 				if ( current_state == STATES.HELP8 )
 				{
-					multiple = 196;
-					emerge = 197;
+					multiple = Sony.SPRITE_INSTRUCTION_08_A;
+					emerge = Sony.SPRITE_INSTRUCTION_08_B;
 					t_str = "#INS_TITLE_MIXING#";
 					d_str = "#INS_BODY_MIXING#";
 				}
 				if ( current_state == STATES.HELP9 )
 				{
-					multiple = 206;
-					emerge = 207;
+					multiple = Sony.SPRITE_INSTRUCTION_13_A;
+					emerge = Sony.SPRITE_INSTRUCTION_13_B;
 					t_str = "#INS_TITLE_MEMORISE#";
 					d_str = "#INS_BODY_MEMORISE#";
 				}
 				if ( current_state == STATES.HELP10 )
 				{
-					multiple = 198;
-					emerge = 199;
+					multiple = Sony.SPRITE_INSTRUCTION_09_A;
+					emerge = Sony.SPRITE_INSTRUCTION_09_B;
 					t_str = "#INS_TITLE_UNDETECTED#";
 					d_str = "#INS_BODY_UNDETECTED#";
 				}
 				if ( current_state == STATES.HELP11 )
 				{
-					multiple = 200;
-					emerge = 201;
+					multiple = Sony.SPRITE_INSTRUCTION_10_A;
+					emerge = Sony.SPRITE_INSTRUCTION_10_B;
 					t_str = "#INS_TITLE_MULTIPLE#";
 					d_str = "#INS_BODY_MULTIPLE#";
 				}
 				if ( current_state == STATES.HELP12 )
 				{
-					multiple = 202;
-					emerge = 203;
+					multiple = Sony.SPRITE_INSTRUCTION_11_A;
+					emerge = Sony.SPRITE_INSTRUCTION_11_B;
 					t_str = "#INS_TITLE_PAIRED#";
 					d_str = "#INS_BODY_PAIRED#";
 				}
 				if ( current_state == STATES.HELP13 )
 				{
-					multiple = 204;
-					emerge = 205;
+					multiple = Sony.SPRITE_INSTRUCTION_12_A;
+					emerge = Sony.SPRITE_INSTRUCTION_12_B;
 					t_str = "#INS_TITLE_CONTAMINATED#";
 					d_str = "#INS_BODY_CONTAMINATED#";
 				}
 				if ( current_state == STATES.HELP14 )
 				{		
-					multiple = 237;
-					emerge = 238;
+					multiple = Sony.SPRITE_INSTRUCTION_14_A;
+					emerge = Sony.SPRITE_INSTRUCTION_14_B;
 					t_str = "#INS_TITLE_FREEZE#";
 					d_str = "#INS_BODY_GAUGE_FREEZE#";
 				}
 				if ( current_state == STATES.HELP15 )
 				{		
-					multiple = 239;
-					emerge = 240;
+					multiple = Sony.SPRITE_INSTRUCTION_15_A;
+					emerge = Sony.SPRITE_INSTRUCTION_15_B;
 					t_str = "#INS_TITLE_EXTRATIME#";
 					d_str = "#INS_BODY_CLOCK_FREEZE#";
 				}
@@ -2275,10 +2275,10 @@ namespace First
 
 				Lightning();
 				
-				Add_Button( 9, 10, 34, 
+				Add_Button( Sony.SPRITE_ARROW_LEFT, Sony.SPRITE_ARROW_LEFT_PRESSED, Sony.SPRITE_ARROW_LEFT_ON, 
 						  	SX(10), 360, 128, 128, BUTTONS.LEFT
 						  );
-				Add_Button( 11, 12, 35, 
+				Add_Button( Sony.SPRITE_ARROW_RIGHT, Sony.SPRITE_ARROW_RIGHT_PRESSED, Sony.SPRITE_ARROW_RIGHT_ON, 
 							SX(100-9.7f), 360, 128, 128, BUTTONS.RIGHT
 						  );
 			}
@@ -2292,53 +2292,53 @@ namespace First
 				
 				if ( AppMain.Zone_Status(9) > 0 )
 				{
-					sony.Create(0, "screen_select_4.png" );
+					sony.Create(Sony.SPRITE_SCREEN, "screen_select_4.png" );
 				}
 				else
 				if ( AppMain.Zone_Status(6) > 0 )
 				{
-					sony.Create(0, "screen_select_3.png" );
+					sony.Create(Sony.SPRITE_SCREEN, "screen_select_3.png" );
 				}
 				else
 				if ( AppMain.Zone_Status(3) > 0 )
 				{
-					sony.Create(0, "screen_select_2.png" );
+					sony.Create(Sony.SPRITE_SCREEN, "screen_select_2.png" );
 				}
 				else
 				{
-					sony.Create(0, "screen_select_1.png" );
+					sony.Create(Sony.SPRITE_SCREEN, "screen_select_1.png" );
 				}
 				
-				sony.Add ( 0, SX(50), SY(50), 0 );
+				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 					
-				Add_Button(  15, 17, 16, 
-								SX(8.5f), MAX_BUTTONS, 226, 128, BUTTONS.BACK );
+				Add_Button(  Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
+								SX(8.5f), 50, 226, 128, BUTTONS.BACK );
 
-				Add_Button(  9, 10, 34, 
+				Add_Button(  Sony.SPRITE_ARROW_LEFT, Sony.SPRITE_ARROW_LEFT_PRESSED, Sony.SPRITE_ARROW_LEFT_ON, 
 								SX(6    ), 650, 108, 108, BUTTONS.LEFT
 					   );
-				Add_Button(  11, 12, 35, 
+				Add_Button(  Sony.SPRITE_ARROW_RIGHT, Sony.SPRITE_ARROW_RIGHT_PRESSED, Sony.SPRITE_ARROW_RIGHT_ON, 
 								SX(100-6), 650, 108, 108, BUTTONS.RIGHT
 					   );
 				
 				if ( AppMain.Zone_Status(currently_selected_level) == 0 )
 				{
 					fonts.Add(2, "#UNDER_CONSTRUCTION#", ty_off, 545, 1, 0, 4294229694u);
-					sony.Colour(sony.Add ( 91 + currently_selected_level*6, (int)SX(21), (600 + SY(station_y[currently_selected_level])), 0 ), 4278190080u );
+					sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, (int)SX(21), (600 + SY(station_y[currently_selected_level])), 0 ), 4278190080u );
 				}
 				else
 				{
 					fonts.Add(2, level_names[currently_selected_level], ty_off, 545, 1, 0, 4294229694u);
-					Add_Button( 22, 24, 23, 
+					Add_Button( Sony.SPRITE_SMALL_BUTTON, Sony.SPRITE_SMALL_BUTTON_PRESSED, Sony.SPRITE_SMALL_BUTTON_ON, 
 								(int)SX(73), 668, 360, 100, BUTTONS.GO,
 								4294229694u, 2, "#PLAY#", 1.0f );
 					if ( AppMain.Zone_Status(currently_selected_level) == 1 )
 					{
-						sony.Colour(sony.Add ( 91 + currently_selected_level*6, (int)SX(21), (600 + SY(station_y[currently_selected_level])), 0 ), 4286019447u );
+						sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, (int)SX(21), (600 + SY(station_y[currently_selected_level])), 0 ), 4286019447u );
 					}
 					else
 					{
-						sony.Colour(sony.Add ( 91 + currently_selected_level*6, (int)SX(21), (600 + SY(station_y[currently_selected_level])), 0 ), uint.MaxValue );
+						sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, (int)SX(21), (600 + SY(station_y[currently_selected_level])), 0 ), uint.MaxValue );
 					}
 				}
 
@@ -2391,22 +2391,22 @@ namespace First
 						{
 							if ( AppMain.Zone_Status(i) == 2 )
 							{
-								sony.Add ( 94 + i*6, stations[i,0], stations[i,1], 0 );
+								sony.Add ( Sony.SPRITE_STATION_WIN_OFF_01 + i*6, stations[i,0], stations[i,1], 0 );
 							}
 							else
 							{
-								sony.Add ( 96 + i*6, stations[i,0], stations[i,1], 0 );
+								sony.Add ( Sony.SPRITE_STATION_LOSE_OFF_01 + i*6, stations[i,0], stations[i,1], 0 );
 							}
 						}
 						else
 						{
 							if ( AppMain.Zone_Status(i) == 2 )
 							{
-								sony.Add ( 93 + i*6, stations[i,0], stations[i,1], 0 );
+								sony.Add ( Sony.SPRITE_STATION_WIN_ON_01 + i*6, stations[i,0], stations[i,1], 0 );
 							}
 							else
 							{
-								sony.Add ( 95 + i*6, stations[i,0], stations[i,1], 0 );
+								sony.Add ( Sony.SPRITE_STATION_LOSE_ON_01 + i*6, stations[i,0], stations[i,1], 0 );
 							}
 						}
 					}
@@ -2414,7 +2414,7 @@ namespace First
 					{
 						if ( i == currently_selected_level )
 						{
-							sony.Colour(sony.Add ( 96 + i*6, stations[i,0], stations[i,1], 0 ), 2583691263u );
+							sony.Colour(sony.Add ( Sony.SPRITE_STATION_LOSE_OFF_01 + i*6, stations[i,0], stations[i,1], 0 ), 2583691263u );
 						}
 					}
 				}
@@ -2425,7 +2425,7 @@ namespace First
 				{
 					Add_Button( -1, -1, -1, SX(68), SY(78), 165, 60, BUTTONS.CONTROL );
 
-					sony.Scale(sony.Add ( 22, SX(68), SY(80), 0 ), 1.1f, 1.1f );
+					sony.Scale(sony.Add ( Sony.SPRITE_SMALL_BUTTON, SX(68), SY(80), 0 ), 1.1f, 1.1f );
 
 					if ( Scores.language == (int)LANGUAGE.UK )
 					{
@@ -2461,7 +2461,7 @@ namespace First
 		public void Scoreboard()
 		{
 			Clear_Buttons(CLEAR.BOTH);
-			sony.Add ( 0, SX(50), SY(50), 0 );
+			sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
 			fonts.Centre(1, level_names[currently_selected_level], 12, 1, 0, 4294957785u);
 			fonts.Add( 2, string.Format("{0}/{1}", currently_selected_level+1, 12), SX(71), 18, 1, 0, 4294957785u);
@@ -2513,13 +2513,13 @@ namespace First
 
 			// A wide hit area over the top three acts as the global button, with scale 0 so its
 			// sprite is hidden.
-			Add_Button(  11, 12, 35, 
+			Add_Button(  Sony.SPRITE_ARROW_RIGHT, Sony.SPRITE_ARROW_RIGHT_PRESSED, Sony.SPRITE_ARROW_RIGHT_ON, 
 						SX(50), 220, SX(60), (int)(Scores.SCORE_TEX_HEIGHT*3.5f), BUTTONS.GLOBAL, uint.MaxValue, 0.0f );
 
-			sony.Add ( 232, SX(50), (float)((top)-Scores.SCORE_TEX_HEIGHT*0.85f), 0 );
+			sony.Add ( Sony.SPRITE_SCORE_SEPARATOR, SX(50), (float)((top)-Scores.SCORE_TEX_HEIGHT*0.85f), 0 );
 			
-			sony.Colour(sony.Add ( 91 + currently_selected_level*6, SX(26), 220+SY(station_y[currently_selected_level])*0.65f, 0, 0.65f ), uint.MaxValue );
-			sony.Add ( 232, SX(50), (float)((top)+rows*Scores.SCORE_TEX_HEIGHT-12), 0 );
+			sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, SX(26), 220+SY(station_y[currently_selected_level])*0.65f, 0, 0.65f ), uint.MaxValue );
+			sony.Add ( Sony.SPRITE_SCORE_SEPARATOR, SX(50), (float)((top)+rows*Scores.SCORE_TEX_HEIGHT-12), 0 );
 			
 			Online.highscore hi_score;
 			int obj;
@@ -2548,12 +2548,12 @@ namespace First
 			// option to scroll up
 			if ( leaderboard_page > 0 )
 			{
-				Add_Button(  233, 234, 36, 
+				Add_Button(  Sony.SPRITE_LEADERBOARD_UP, Sony.SPRITE_LEADERBOARD_UP_PRESSED, Sony.SPRITE_ARROW_UP_ON, 
 					SX(25), 375, 72, 72, BUTTONS.UP, uint.MaxValue, 0.7f );
 			}
 			else
 			{
-				sony.Colour(sony.Add ( 233, SX(25), 375, 0, 0.7f ), 872415231u );
+				sony.Colour(sony.Add ( Sony.SPRITE_LEADERBOARD_UP, SX(25), 375, 0, 0.7f ), 872415231u );
 			}
 			
 			// option to scroll down
@@ -2573,23 +2573,23 @@ namespace First
 			
 			if ( available )
 			{
-				Add_Button(  235, 236, 33, 
+				Add_Button(  Sony.SPRITE_LEADERBOARD_DOWN, Sony.SPRITE_LEADERBOARD_DOWN_PRESSED, Sony.SPRITE_ARROW_DOWN_ON, 
 					SX(25), 530, 72, 72, BUTTONS.DOWN, uint.MaxValue, 0.7f );
 			}
 			else
 			{
-				sony.Colour(sony.Add ( 235, SX(25), 530, 0, 0.7f ), 872415231u );
+				sony.Colour(sony.Add ( Sony.SPRITE_LEADERBOARD_DOWN, SX(25), 530, 0, 0.7f ), 872415231u );
 			}
 
 			// jump to the player's own page if they have a rank
 			if ( hi_score.isPlayer )
 			{
-				Add_Button(  11, 12, 35, 
+				Add_Button(  Sony.SPRITE_ARROW_RIGHT, Sony.SPRITE_ARROW_RIGHT_PRESSED, Sony.SPRITE_ARROW_RIGHT_ON, 
 					SX(25), 655, 72, 72, BUTTONS.LOCAL, uint.MaxValue, 0.7f );
 			}
 			else
 			{
-				sony.Colour(sony.Add ( 11, SX(25), 655, 0, 0.7f ), 872415231u );
+				sony.Colour(sony.Add ( Sony.SPRITE_ARROW_RIGHT, SX(25), 655, 0, 0.7f ), 872415231u );
 			}
 		}
 
@@ -2614,12 +2614,12 @@ namespace First
 		{
 			loading_scores = false;
 			Clear_Buttons(CLEAR.BOTH);
-			sony.Add ( 0, SX(50), SY(50), 0 );
+			sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
 			fonts.Centre(1, level_names[currently_selected_level], 12, 1, 0, 4294957785u);
 			fonts.Add( 2, string.Format("{0}/{1}", currently_selected_level+1, 12), SX(71), 18, 1, 0, 4294957785u);
 
-			sony.Colour(sony.Add ( 91 + currently_selected_level*6, SX(26), 220+SY(station_y[currently_selected_level])*0.65f, 0, 0.65f ), uint.MaxValue );
+			sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, SX(26), 220+SY(station_y[currently_selected_level])*0.65f, 0, 0.65f ), uint.MaxValue );
 		
 			int y_off = 140;
 			y_off += fonts.Add_Multiline( 3, "#ERROR_CONNECTING#", SX(35), y_off, SX(80)-SX(35), 1, 0, 4294957785u);
@@ -2637,9 +2637,9 @@ namespace First
 		{
 			credits.Reset_Scroll();
 			Clear_Buttons(CLEAR.BOTH);
-			sony.Add ( 0, SX(50), SY(50), 0 );
-			Add_Button( 15, 17, 16, 
-						SX(8.5f), MAX_BUTTONS, 256, 128, BUTTONS.BACK );
+			sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
+			Add_Button( Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
+						SX(8.5f), 50, 256, 128, BUTTONS.BACK );
 			fonts.Centre(1, "#CREDITS#", 12, 1, 0, 4294957785u);
 			for ( int i = 0; i < credits.credit_lines.Length; i++ )
 			{
@@ -2662,8 +2662,8 @@ namespace First
 			// Lightning bolts get random colours from the same palette as the win-screen symbols.
 			// On the language options screen they are recoloured to match the chosen language.
 			uint[] c =  { 4285005312u, 4294928127u, 4294967142u, 4281558783u, 4278255615u, 4294911919u };
-			random_lightning1 = sony.Add ( 208, SX(7.2f), SY(58), 0 );
-			random_lightning2 = sony.Set_Rotation( sony.Add ( 208, SX(93.3f), SY(45.9f), 0 ), (float)((float)180*FMath.DegToRad) );
+			random_lightning1 = sony.Add ( Sony.SPRITE_SIDE_LIGHTNING, SX(7.2f), SY(58), 0 );
+			random_lightning2 = sony.Set_Rotation( sony.Add ( Sony.SPRITE_SIDE_LIGHTNING, SX(93.3f), SY(45.9f), 0 ), (float)((float)180*FMath.DegToRad) );
 			
 			sony.Colour(random_lightning1, c[random.Next(6)]);
 			sony.Colour(random_lightning2, c[random.Next(6)]);

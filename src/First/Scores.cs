@@ -57,7 +57,7 @@ namespace First {
 			current_list = new HighscoreList[MAX_LEVELS];
 			top_list_loaded = new bool[MAX_LEVELS];
 			around_list_loaded = new bool[MAX_LEVELS];
-			post_queue = new Queue<PostTask> (MAX_TUTORIALS);
+			post_queue = new Queue<PostTask> (16);
 		}
 
 

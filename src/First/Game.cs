@@ -848,7 +848,7 @@ namespace First
 					if(gauge_freeze > 0) {
 						// The flash alpha byte is taken from the shifted 120 + sine*100, and the
 						// low 24 bits give the colour.
-						uint flash = ((uint)(120 + (sine * 100)) << 24) + (16768477);
+						uint flash = ((uint)(120 + (sine * 100)) << 24) + (0x00FFDDDD);
 						sony.Colour(item.sprite2, flash);
 					}
 					else {
@@ -1477,7 +1477,7 @@ namespace First
 					//Clock freeze
 					timer++;
 					if(clock_freeze > 0) {
-						uint flash = ((uint)(120 + (sine * 100)) << 24) + (16039614);
+						uint flash = ((uint)(120 + (sine * 100)) << 24) + (0x00F4BEBE);
 						clock_freeze--;
 						fonts.Time(2, timer , (int)item.x + 32, (int)item.y - 30, 1.0f, 0, flash);
 						timer--;

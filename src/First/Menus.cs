@@ -273,22 +273,22 @@ namespace First
 							{
 								Add_Button(  Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 											SX(50), 450, 600, 80, BUTTONS.START, 
-											4294229694u, 2, "#PLAY_AGAIN#", 
+											0xFFF4BEBE, 2, "#PLAY_AGAIN#", 
 											1.0f );
 								Add_Button(  Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 											SX(50), 550, 600, 80, BUTTONS.SCORES, 
-											4294229694u, 2, "#SCORES#", 
+											0xFFF4BEBE, 2, "#SCORES#", 
 											1.0f );
 								Add_Button(  Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 											SX(50), 650, 600, 80, BUTTONS.BACK, 
-											4294229694u, 2, "#LEVEL_SELECT#", 
+											0xFFF4BEBE, 2, "#LEVEL_SELECT#", 
 											1.0f );
 							}
 							else
 							{
 								Add_Button(  Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 											SX(50), 650, 600, 80, BUTTONS.BACK, 
-											4294229694u, 2, "#OK#", 
+											0xFFF4BEBE, 2, "#OK#", 
 											1.0f );
 							}
 						}
@@ -778,48 +778,48 @@ namespace First
 
 						if ( Scores.language == (int)LANGUAGE.FRANCE )
 						{
-							fonts.Centre(1, Translation.Get_Menu_Name(1), 12, 1, 0, 4294957785u);
+							fonts.Centre(1, Translation.Get_Menu_Name(1), 12, 1, 0, 0xFFFFDAD9);
 						}
 
 						if ( Scores.language == (int)LANGUAGE.UK )
 						{
-							fonts.Centre(1, Translation.Get_Menu_Name(0), 12, 1, 0, 4294957785u);
+							fonts.Centre(1, Translation.Get_Menu_Name(0), 12, 1, 0, 0xFFFFDAD9);
 						}
 
 						if ( Scores.language == (int)LANGUAGE.GERMANY )
 						{
-							fonts.Centre(1, Translation.Get_Menu_Name(3), 12, 1, 0, 4294957785u);
+							fonts.Centre(1, Translation.Get_Menu_Name(3), 12, 1, 0, 0xFFFFDAD9);
 						}
 
 						if ( Scores.language == (int)LANGUAGE.ITALY )
 						{
-							fonts.Centre(1, Translation.Get_Menu_Name(2), 12, 1, 0, 4294957785u);
+							fonts.Centre(1, Translation.Get_Menu_Name(2), 12, 1, 0, 0xFFFFDAD9);
 						}
 
 						if ( Scores.language == (int)LANGUAGE.SPAIN )
 						{
-							fonts.Centre(1, Translation.Get_Menu_Name(4), 12, 1, 0, 4294957785u);
+							fonts.Centre(1, Translation.Get_Menu_Name(4), 12, 1, 0, 0xFFFFDAD9);
 						}
 
 						Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 									SX(50), 200, 600, 80, BUTTONS.UK, 
-									4294229694u, 2, Translation.Get_Menu_Name(0), 
+									0xFFF4BEBE, 2, Translation.Get_Menu_Name(0), 
 									1.0f );
 						Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 									SX(50), 310, 600, 80, BUTTONS.ITALY, 
-									4294229694u, 2, Translation.Get_Menu_Name(2),
+									0xFFF4BEBE, 2, Translation.Get_Menu_Name(2),
 									1.0f );
 						Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 									SX(50), 420, 600, 80, BUTTONS.GERMANY, 
-									4294229694u, 2, Translation.Get_Menu_Name(3), 
+									0xFFF4BEBE, 2, Translation.Get_Menu_Name(3), 
 									1.0f );
 						Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 									SX(50), 530, 600, 80, BUTTONS.SPAIN, 
-									4294229694u, 2, Translation.Get_Menu_Name(4), 
+									0xFFF4BEBE, 2, Translation.Get_Menu_Name(4), 
 									1.0f );
 						Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 									SX(50), 640, 600, 80, BUTTONS.FRANCE, 
-									4294229694u, 2, Translation.Get_Menu_Name(1), 
+									0xFFF4BEBE, 2, Translation.Get_Menu_Name(1), 
 									1.0f );
 
 						Add_Button(  Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
@@ -1473,7 +1473,7 @@ namespace First
 							// set back to the not down sprite
 							sony.Set_Frame(buttons[i].sprite, 0);
 							sony.Set_Graphic(buttons[i].sprite, buttons[i].up);
-							sony.Colour(buttons[i].sprite, uint.MaxValue);
+							sony.Colour(buttons[i].sprite, 0xFFFFFFFF);
 							// With d-pad navigation active, the selected button keeps its
 							// highlight after the reset.
 							if ( i == current_selection && used_dpad )
@@ -1574,20 +1574,20 @@ namespace First
 				dead_timer = 400;
 				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
-				pulsers[0] = sony.Colour(sony.Set_Rotation(sony.Add ( Sony.SPRITE_LINE, SX(38), SY(25), 0 ), 126 * FMath.DegToRad), 4285005312u);
-				pulsers[1] = sony.Colour(sony.Set_Rotation(sony.Add ( Sony.SPRITE_LINE, SX(63), SY(25), 0 ), 54 * FMath.DegToRad), 4294928127u);
+				pulsers[0] = sony.Colour(sony.Set_Rotation(sony.Add ( Sony.SPRITE_LINE, SX(38), SY(25), 0 ), 126 * FMath.DegToRad), 0xFF67FE00);
+				pulsers[1] = sony.Colour(sony.Set_Rotation(sony.Add ( Sony.SPRITE_LINE, SX(63), SY(25), 0 ), 54 * FMath.DegToRad), 0xFFFF66FF);
 		
-				pulsers[2] = sony.Scale(sony.Colour(sony.Set_Rotation(sony.Add ( Sony.SPRITE_LINE, SX(20), SY(54.5f), 0 ), 0 * FMath.DegToRad), 4294967142u ), 1.4f, 1.0f);
-				pulsers[3] = sony.Scale(sony.Colour(sony.Set_Rotation(sony.Add ( Sony.SPRITE_LINE, SX(80), SY(54.5f), 0 ), 0 * FMath.DegToRad), 4281558783u ), 1.4f, 1.0f);
+				pulsers[2] = sony.Scale(sony.Colour(sony.Set_Rotation(sony.Add ( Sony.SPRITE_LINE, SX(20), SY(54.5f), 0 ), 0 * FMath.DegToRad), 0xFFFFFF66 ), 1.4f, 1.0f);
+				pulsers[3] = sony.Scale(sony.Colour(sony.Set_Rotation(sony.Add ( Sony.SPRITE_LINE, SX(80), SY(54.5f), 0 ), 0 * FMath.DegToRad), 0xFF3366FF ), 1.4f, 1.0f);
 		
-				pulsers[4] = sony.Colour(sony.Set_Rotation(sony.Add ( Sony.SPRITE_LINE, SX(38), SY(83.5f), 0 ), 54 * FMath.DegToRad), 4278255615u);
-				pulsers[5] = sony.Colour(sony.Set_Rotation(sony.Add ( Sony.SPRITE_LINE, SX(63), SY(84.0f), 0 ), 126 * FMath.DegToRad), 4294911919u);
+				pulsers[4] = sony.Colour(sony.Set_Rotation(sony.Add ( Sony.SPRITE_LINE, SX(38), SY(83.5f), 0 ), 54 * FMath.DegToRad), 0xFF00FFFF);
+				pulsers[5] = sony.Colour(sony.Set_Rotation(sony.Add ( Sony.SPRITE_LINE, SX(63), SY(84.0f), 0 ), 126 * FMath.DegToRad), 0xFFFF27AF);
 		
 		
 				sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + Zone.current_zone*6, SX(50), SY(50), 0 );
-				pulsers[6] = sony.Scale(sony.Colour(sony.Add( Sony.SPRITE_POWER_STATION_LECCY, SX(52), SY(50), 0 ), 4294967159u ), 2.0f, 2.0f);
+				pulsers[6] = sony.Scale(sony.Colour(sony.Add( Sony.SPRITE_POWER_STATION_LECCY, SX(52), SY(50), 0 ), 0xFFFFFF77 ), 2.0f, 2.0f);
 				
-				fonts.Centre(1, "#POWER_RESTORED#", 12, 1, 0, 4278190080u);
+				fonts.Centre(1, "#POWER_RESTORED#", 12, 1, 0, 0xFF000000);
 			}
 				break;
 
@@ -1641,21 +1641,21 @@ namespace First
 					best_x = SX(58);
 				}
 
-				fonts.Centre(1, one, 12, 1, 0, 4294957785u);
+				fonts.Centre(1, one, 12, 1, 0, 0xFFFFDAD9);
 
-				fonts.Centre(2, two, 140, 1, 0, 4294229694u);
+				fonts.Centre(2, two, 140, 1, 0, 0xFFF4BEBE);
 			
-				fonts.Add( 2, three, time_x, 250, 1, 0, 4294229694u);
-				fonts.Time(2, display, time_x, 250+FontManager.Get_Font_Height(2), 1, 0, 4294229694u);
+				fonts.Add( 2, three, time_x, 250, 1, 0, 0xFFF4BEBE);
+				fonts.Time(2, display, time_x, 250+FontManager.Get_Font_Height(2), 1, 0, 0xFFF4BEBE);
 
-				fonts.Add( 2, four, best_x, 250, 1, 0, 4294229694u);
-				fonts.Time( 2, last, best_x, 250+FontManager.Get_Font_Height(2), 1, 0, 4294229694u);
+				fonts.Add( 2, four, best_x, 250, 1, 0, 0xFFF4BEBE);
+				fonts.Time( 2, last, best_x, 250+FontManager.Get_Font_Height(2), 1, 0, 0xFFF4BEBE);
 
 				float scale = 0.7f;
 		
 				// Each station owns a block of 6 sprite ids starting at 91. station_y nudges each
 				// one vertically by a percentage.
-				sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, SX(50), 300.0f+SY(station_y[currently_selected_level])*scale, 0, scale ), uint.MaxValue );
+				sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, SX(50), 300.0f+SY(station_y[currently_selected_level])*scale, 0, scale ), 0xFFFFFFFF );
 				
 				Lightning();
 			}
@@ -1671,13 +1671,13 @@ namespace First
 				one = "#WELL_DONE#";
 				two = "#ERROR_TOORUDE#";
 
-				fonts.Centre(1, one, 12, 1, 0, 4294957785u);
+				fonts.Centre(1, one, 12, 1, 0, 0xFFFFDAD9);
 
-				fonts.Add_Multiline(2, two, SX(20), 240, SX(60), 1, 0, 4294229694u );
+				fonts.Add_Multiline(2, two, SX(20), 240, SX(60), 1, 0, 0xFFF4BEBE );
 
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 					SX(50), 650, 600, 80, BUTTONS.BACK,
-					4294229694u, 2, "#OK#", 1.0f );
+					0xFFF4BEBE, 2, "#OK#", 1.0f );
 
 				Lightning();
 			}
@@ -1693,13 +1693,13 @@ namespace First
 				one = "#SORRY#";
 				two = "#ERROR_POSTING#";
 
-				fonts.Centre(1, one, 12, 1, 0, 4294957785u);
+				fonts.Centre(1, one, 12, 1, 0, 0xFFFFDAD9);
 
-				fonts.Add_Multiline(2, two, SX(20), 240, SX(60), 1, 1, 4294229694u );
+				fonts.Add_Multiline(2, two, SX(20), 240, SX(60), 1, 1, 0xFFF4BEBE );
 
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 					SX(50), 650, 600, 80, BUTTONS.BACK, 
-					4294229694u, 2, "#OK#", 1.0f );
+					0xFFF4BEBE, 2, "#OK#", 1.0f );
 
 				Lightning();
 			}
@@ -1720,13 +1720,13 @@ namespace First
 				// buttons
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 						SX(50), 450, 600, 80, BUTTONS.START, 
-						4294229694u, 2, "#RESTART#", 1.0f );
+						0xFFF4BEBE, 2, "#RESTART#", 1.0f );
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 						SX(50), 550, 600, 80, BUTTONS.SCORES, 
-						4294229694u, 2, "#SCORES#", 1.0f );
+						0xFFF4BEBE, 2, "#SCORES#", 1.0f );
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 					SX(50), 650, 600, 80, BUTTONS.BACK, 
-					4294229694u, 2, "#LEVEL_SELECT#", 1.0f );
+					0xFFF4BEBE, 2, "#LEVEL_SELECT#", 1.0f );
 
 				int display = Game.score;
 				int last = Scores.Get_Score(Zone.current_zone, 0); // local high
@@ -1740,19 +1740,19 @@ namespace First
 					best_x = SX(58);
 				}
 
-				fonts.Centre(1, one, 12, 1, 0, 4294957785u);
+				fonts.Centre(1, one, 12, 1, 0, 0xFFFFDAD9);
 
-				fonts.Centre(2, two, 140, 1, 0, 4294229694u);
+				fonts.Centre(2, two, 140, 1, 0, 0xFFF4BEBE);
 			
-				fonts.Add( 2, three, time_x, 250, 1, 0, 4294229694u);
-				fonts.Time(2, display, time_x, 250+FontManager.Get_Font_Height(2), 1, 0, 4294229694u);
+				fonts.Add( 2, three, time_x, 250, 1, 0, 0xFFF4BEBE);
+				fonts.Time(2, display, time_x, 250+FontManager.Get_Font_Height(2), 1, 0, 0xFFF4BEBE);
 
-				fonts.Add( 2, four, best_x, 250, 1, 0, 4294229694u);
-				fonts.Time( 2, last, best_x, 250+FontManager.Get_Font_Height(2), 1, 0, 4294229694u);
+				fonts.Add( 2, four, best_x, 250, 1, 0, 0xFFF4BEBE);
+				fonts.Time( 2, last, best_x, 250+FontManager.Get_Font_Height(2), 1, 0, 0xFFF4BEBE);
 
 				float scale = 0.7f;
 		
-				sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, SX(50), 300.0f+SY(station_y[currently_selected_level])*scale, 0, scale ), uint.MaxValue );
+				sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, SX(50), 300.0f+SY(station_y[currently_selected_level])*scale, 0, scale ), 0xFFFFFFFF );
 				
 				Lightning();
 			}
@@ -1767,7 +1767,7 @@ namespace First
 				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
 				// touching anywhere skips the startup screen
-				Add_Button(-1, -1, -1, SX(50), SY(50), 840, 560, BUTTONS.START, uint.MaxValue, 1.0f );
+				Add_Button(-1, -1, -1, SX(50), SY(50), 840, 560, BUTTONS.START, 0xFFFFFFFF, 1.0f );
 				
 				dead_timer = 200;
 			}
@@ -1793,7 +1793,7 @@ namespace First
 
 				two = "#GAME_OVER#";
 
-				fonts.Centre(1, two, 12, 1, 0, 4294957785u );
+				fonts.Centre(1, two, 12, 1, 0, 0xFFFFDAD9 );
 
 				if ( current_state == STATES.GAME_OVER_BOTTOM )
 				{
@@ -1808,23 +1808,23 @@ namespace First
 					one = "#GAME_OVER_TIME#"; 
 				}
 				
-				fonts.Centre(2, one, 130, 1, 0, 4294229694u );
+				fonts.Centre(2, one, 130, 1, 0, 0xFFF4BEBE );
 
 
 				float scale = 0.7f;
 		
-				sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, SX(50), 300.0f+SY(station_y[currently_selected_level])*scale, 0, scale ), 4286019447u );
+				sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, SX(50), 300.0f+SY(station_y[currently_selected_level])*scale, 0, scale ), 0xFF777777 );
 
 
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 						SX(50), 450, 600, 80, BUTTONS.START,
-						4294229694u, 2, "#TRY_AGAIN#", 1.0f );
+						0xFFF4BEBE, 2, "#TRY_AGAIN#", 1.0f );
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 						SX(50), 550, 600, 80, BUTTONS.SCORES, 
-						4294229694u, 2, "#SCORES#", 1.0f );
+						0xFFF4BEBE, 2, "#SCORES#", 1.0f );
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 						SX(50), 650, 600, 80, BUTTONS.BACK,
-						4294229694u, 2, "#LEVEL_SELECT#", 1.0f );
+						0xFFF4BEBE, 2, "#LEVEL_SELECT#", 1.0f );
 
 				Lightning();
 			}
@@ -1835,23 +1835,23 @@ namespace First
 				Clear_Buttons(CLEAR.BOTH);
 				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
-				fonts.Centre(1, "#MAIN_MENU#", 12, 1, 0, 4294957785u);
+				fonts.Centre(1, "#MAIN_MENU#", 12, 1, 0, 0xFFFFDAD9);
 
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 200, 600, 85, BUTTONS.PLAY,
-							4294229694u, 2, "#PLAY#", 1.0f );
+							0xFFF4BEBE, 2, "#PLAY#", 1.0f );
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 310, 600, 85, BUTTONS.SCORES,
-							4294229694u, 2, "#SCORES#", 1.0f );
+							0xFFF4BEBE, 2, "#SCORES#", 1.0f );
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 420, 600, 85, BUTTONS.TROPHIES,
-							4294229694u, 2, "#TROPHIES#", 1.0f );
+							0xFFF4BEBE, 2, "#TROPHIES#", 1.0f );
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 530, 600, 85, BUTTONS.HELP,
-							4294229694u, 2, "#INSTRUCTIONS#", 1.0f );
+							0xFFF4BEBE, 2, "#INSTRUCTIONS#", 1.0f );
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 640, 600, 85, BUTTONS.OPTIONS,
-							4294229694u, 2, "#OPTIONS#", 1.0f );
+							0xFFF4BEBE, 2, "#OPTIONS#", 1.0f );
 
 				Lightning();
 			}
@@ -1868,23 +1868,23 @@ namespace First
 					Translation.elected_language = Translation.languages[0];	// default = english
 				}
 
-				fonts.Centre(1, "#LANGUAGE#", 12, 1, 0, 4294957785u);
+				fonts.Centre(1, "#LANGUAGE#", 12, 1, 0, 0xFFFFDAD9);
 
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 200, 600, 85, BUTTONS.UK,
-							4294229694u, 2, Translation.Get_Menu_Name(0), 1.0f );
+							0xFFF4BEBE, 2, Translation.Get_Menu_Name(0), 1.0f );
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 310, 600, 85, BUTTONS.ITALY,
-							4294229694u, 2, Translation.Get_Menu_Name(2), 1.0f );
+							0xFFF4BEBE, 2, Translation.Get_Menu_Name(2), 1.0f );
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 420, 600, 85, BUTTONS.GERMANY,
-							4294229694u, 2, Translation.Get_Menu_Name(3), 1.0f );
+							0xFFF4BEBE, 2, Translation.Get_Menu_Name(3), 1.0f );
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 530, 600, 85, BUTTONS.SPAIN,
-							4294229694u, 2, Translation.Get_Menu_Name(4), 1.0f );
+							0xFFF4BEBE, 2, Translation.Get_Menu_Name(4), 1.0f );
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 640, 600, 85, BUTTONS.FRANCE,
-							4294229694u, 2, Translation.Get_Menu_Name(1), 1.0f );
+							0xFFF4BEBE, 2, Translation.Get_Menu_Name(1), 1.0f );
 
 				if ( current_state != STATES.LANGUAGE )
 				{
@@ -1901,15 +1901,15 @@ namespace First
 				Clear_Buttons(CLEAR.BOTH);
 				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
-				fonts.Centre(1, "#MORE_GAMES#", 12, 1, 0, 4294957785u);
+				fonts.Centre(1, "#MORE_GAMES#", 12, 1, 0, 0xFFFFDAD9);
 
-				fonts.Centre(2, "#ALSO_BY_ELRATOR#", 150, 1, 0, 4294229694u);
+				fonts.Centre(2, "#ALSO_BY_ELRATOR#", 150, 1, 0, 0xFFF4BEBE);
 
-				fonts.Centre(3, "VELOCITY (PS VITA, PSP, PS3)", 250, 1, 0, 4294229694u);
+				fonts.Centre(3, "VELOCITY (PS VITA, PSP, PS3)", 250, 1, 0, 0xFFF4BEBE);
 				Add_Button( Sony.SPRITE_MORE_VELOCITY, Sony.SPRITE_MORE_VELOCITY, Sony.SPRITE_MORE_VELOCITY, 
 							SX(50), 370, 416, 102, BUTTONS.VELOCITY );
 
-				fonts.Centre(3, "COCONUT DODGE (PS VITA, PSP, PS3)", 490, 1, 0, 4294229694u);
+				fonts.Centre(3, "COCONUT DODGE (PS VITA, PSP, PS3)", 490, 1, 0, 0xFFF4BEBE);
 				Add_Button( Sony.SPRITE_MORE_COCONUT, Sony.SPRITE_MORE_COCONUT, Sony.SPRITE_MORE_COCONUT, 
 							SX(50), 610, 416, 102, BUTTONS.COCONUT );
 
@@ -1966,8 +1966,8 @@ namespace First
 				Clear_Buttons(CLEAR.BOTH);
 				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
-				fonts.Centre(2, "ERROR: Unable to load save data", 240, 1, 0, uint.MaxValue );
-				fonts.Centre(2, "Will carry on regardless", 450, 1, 0, uint.MaxValue );
+				fonts.Centre(2, "ERROR: Unable to load save data", 240, 1, 0, 0xFFFFFFFF );
+				fonts.Centre(2, "Will carry on regardless", 450, 1, 0, 0xFFFFFFFF );
 
 				Add_Button(  Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
 								SX(8.5f), 50, 256, 128, BUTTONS.BACK );
@@ -1979,20 +1979,20 @@ namespace First
 				Clear_Buttons(CLEAR.BOTH);
 				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
-				fonts.Centre(1, "#OPTIONS#", 12, 1, 0, 4294957785u);
+				fonts.Centre(1, "#OPTIONS#", 12, 1, 0, 0xFFFFDAD9);
 
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 400, 600, 85, BUTTONS.LANGUAGE,
-							4294229694u, 2, "#LANGUAGE#", 1.0f );
+							0xFFF4BEBE, 2, "#LANGUAGE#", 1.0f );
 
 				Add_Button(  -1, -1, -1, SX(50), 260, 1, 1, BUTTONS.MUSIC );
 
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 510, 600, 85, BUTTONS.CREDITS,
-							4294229694u, 2, "#CREDITS#", 1.0f );
+							0xFFF4BEBE, 2, "#CREDITS#", 1.0f );
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 620, 600, 85, BUTTONS.EXTRAS,
-							4294229694u, 2, "#MORE_GAMES#", 1.0f );
+							0xFFF4BEBE, 2, "#MORE_GAMES#", 1.0f );
 			
 				Add_Button(  Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
 								SX(8.5f), 50, 256, 128, BUTTONS.BACK );
@@ -2002,7 +2002,7 @@ namespace First
 				sony.Scale( music_bar, 2.0f, 2.0f );
 				music_ball = sony.Add ( Sony.SPRITE_MUSIC_BALL, SX(20) + Scores.music*(SX(60)/128), 270, 0 );
 
-				fonts.Centre(2, "#MUSIC#", 150, 1, 0, 4294229694u );
+				fonts.Centre(2, "#MUSIC#", 150, 1, 0, 0xFFF4BEBE );
 
 				Lightning();
 			}
@@ -2028,7 +2028,7 @@ namespace First
 						sony.Set_Position( credits.credit_lines[i].sprite, SX(50), python );
 						// Alpha_For_Line is added to a base RGB tint, so the fade is carried in
 						// the alpha bits of the colour.
-						sony.Colour( credits.credit_lines[i].sprite, (uint)(credits.Alpha_For_Line(i))+16767705u );
+						sony.Colour( credits.credit_lines[i].sprite, (uint)(credits.Alpha_For_Line(i))+0x00FFDAD9u );
 					}
 					else
 					{
@@ -2048,7 +2048,7 @@ namespace First
 				Clear_Buttons(CLEAR.BOTH);
 				sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 				
-				fonts.Centre(1, "#TROPHIES#", 12, 1, 0, 4294957785u);
+				fonts.Centre(1, "#TROPHIES#", 12, 1, 0, 0xFFFFDAD9);
 				
 				// earned up to 12 trophies
 				for ( int i = 0; i < 3; i++ )
@@ -2099,12 +2099,12 @@ namespace First
 					}
 				}
 					
-				fonts.Centre(1, "#TROPHIES#", 12, 1, 0, 4294957785u);
+				fonts.Centre(1, "#TROPHIES#", 12, 1, 0, 0xFFFFDAD9);
 
 				sony.Add ( Sony.SPRITE_POPUP, SX(50), SY(50), 0 );
 				Add_Button( Sony.SPRITE_SMALL_BUTTON, Sony.SPRITE_SMALL_BUTTON_PRESSED, Sony.SPRITE_SMALL_BUTTON_ON, 
 					SX(50), SY(70), 400, 128, BUTTONS.CONFIRM, 
-					uint.MaxValue, 2, "#OK#", 1.0f );
+					0xFFFFFFFF, 2, "#OK#", 1.0f );
 				
 				if ( Scores.Get_Trophy(current_trophy) == 1000 )
 				{
@@ -2114,9 +2114,9 @@ namespace First
 				{
 					sony.Add ( Sony.SPRITE_TROPHY_OFF, SX(30), SY(15), 0  );
 				}
-				fonts.Add(2, trophy_short[current_trophy], SX(43), SY(18), 1, 0, 4294229694u);
+				fonts.Add(2, trophy_short[current_trophy], SX(43), SY(18), 1, 0, 0xFFF4BEBE);
 
-				fonts.Add_Multiline( 2, trophy_long[current_trophy], SX(20), SY(35), SX(60), 1, 3, 4294229694u );
+				fonts.Add_Multiline( 2, trophy_long[current_trophy], SX(20), SY(35), SX(60), 1, 3, 0xFFF4BEBE );
 
 				Lightning();
 			}
@@ -2146,7 +2146,7 @@ namespace First
 				
 				// The page counter comes from the enum order: HELP1..HELP15 must stay consecutive
 				// for this and for the ++/-- paging in Update.
-				fonts.Centre(1, "#INSTRUCTIONS# " + (1 + (int)current_state - (int)STATES.HELP1) + "/" + ((int)STATES.HELP15 - (int)STATES.HELP1 + 1), 12, 2, 0, 4294229694u );
+				fonts.Centre(1, "#INSTRUCTIONS# " + (1 + (int)current_state - (int)STATES.HELP1) + "/" + ((int)STATES.HELP15 - (int)STATES.HELP1 + 1), 12, 2, 0, 0xFFF4BEBE );
 				
 				thirds_x = SX(34);
 				thirds_y = SY(35);	// y coord of icon image
@@ -2269,9 +2269,9 @@ namespace First
 				
 				sony.Add ( multiple, thirds_x, thirds_y, 0  );
 				sony.Add ( emerge, l_down, l_up, 0  );
-				fonts.Add(2, t_str, SX(20), text_y, 1, 0, 4294957785u);
+				fonts.Add(2, t_str, SX(20), text_y, 1, 0, 0xFFFFDAD9);
 				text_y += 12; 
-				text_y += fonts.Add_Multiline( 3, d_str, SX(20), text_y, SX(80)-SX(20), 1, 0, 4294957785u);
+				text_y += fonts.Add_Multiline( 3, d_str, SX(20), text_y, SX(80)-SX(20), 1, 0, 0xFFFFDAD9);
 
 				Lightning();
 				
@@ -2323,36 +2323,36 @@ namespace First
 				
 				if ( AppMain.Zone_Status(currently_selected_level) == 0 )
 				{
-					fonts.Add(2, "#UNDER_CONSTRUCTION#", ty_off, 545, 1, 0, 4294229694u);
-					sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, (int)SX(21), (600 + SY(station_y[currently_selected_level])), 0 ), 4278190080u );
+					fonts.Add(2, "#UNDER_CONSTRUCTION#", ty_off, 545, 1, 0, 0xFFF4BEBE);
+					sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, (int)SX(21), (600 + SY(station_y[currently_selected_level])), 0 ), 0xFF000000 );
 				}
 				else
 				{
-					fonts.Add(2, level_names[currently_selected_level], ty_off, 545, 1, 0, 4294229694u);
+					fonts.Add(2, level_names[currently_selected_level], ty_off, 545, 1, 0, 0xFFF4BEBE);
 					Add_Button( Sony.SPRITE_SMALL_BUTTON, Sony.SPRITE_SMALL_BUTTON_PRESSED, Sony.SPRITE_SMALL_BUTTON_ON, 
 								(int)SX(73), 668, 360, 100, BUTTONS.GO,
-								4294229694u, 2, "#PLAY#", 1.0f );
+								0xFFF4BEBE, 2, "#PLAY#", 1.0f );
 					if ( AppMain.Zone_Status(currently_selected_level) == 1 )
 					{
-						sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, (int)SX(21), (600 + SY(station_y[currently_selected_level])), 0 ), 4286019447u );
+						sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, (int)SX(21), (600 + SY(station_y[currently_selected_level])), 0 ), 0xFF777777 );
 					}
 					else
 					{
-						sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, (int)SX(21), (600 + SY(station_y[currently_selected_level])), 0 ), uint.MaxValue );
+						sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, (int)SX(21), (600 + SY(station_y[currently_selected_level])), 0 ), 0xFFFFFFFF );
 					}
 				}
 
-				fonts.Add(2, (currently_selected_level+1) + "/12", SX(77), 545, 1, 0, 4294229694u);
+				fonts.Add(2, (currently_selected_level+1) + "/12", SX(77), 545, 1, 0, 0xFFF4BEBE);
 				
 				if ( Scores.language == (int)LANGUAGE.SPAIN || Scores.language == (int)LANGUAGE.FRANCE )
 				{
-					fonts.Add(3, "#BEST_TIME#", SX(31), 640, 1, 0, 4294229694u);
-					fonts.Time(2, Scores.Get_Score( currently_selected_level, 0 ), SX(47), 630, 1, 0, 4294229694u);	
+					fonts.Add(3, "#BEST_TIME#", SX(31), 640, 1, 0, 0xFFF4BEBE);
+					fonts.Time(2, Scores.Get_Score( currently_selected_level, 0 ), SX(47), 630, 1, 0, 0xFFF4BEBE);	
 				}
 				else
 				{
-					fonts.Add(2, "#BEST_TIME#", SX(31), 630, 1, 0, 4294229694u);
-					fonts.Time(2, Scores.Get_Score( currently_selected_level, 0 ), SX(45), 630, 1, 0, 4294229694u);	
+					fonts.Add(2, "#BEST_TIME#", SX(31), 630, 1, 0, 0xFFF4BEBE);
+					fonts.Time(2, Scores.Get_Score( currently_selected_level, 0 ), SX(45), 630, 1, 0, 0xFFF4BEBE);	
 				}
 
 				// Each zone with status above 1 adds 8%. Bonuses of 2 past 47 and past 97 make
@@ -2374,8 +2374,8 @@ namespace First
 					total += 2;
 				}
 
-				fonts.Add(2, "#SELECT_POWER_STATION#", (int)SX(69.5f), 20, 1, 0, uint.MaxValue);
-				fonts.Add(2, "#ATMOSPHERE# " + total + "%", (int)SX(75  ), 80, 1, 0, 4294229694u);
+				fonts.Add(2, "#SELECT_POWER_STATION#", (int)SX(69.5f), 20, 1, 0, 0xFFFFFFFF);
+				fonts.Add(2, "#ATMOSPHERE# " + total + "%", (int)SX(75  ), 80, 1, 0, 0xFFF4BEBE);
 				for ( int i = 0; i < 12; i++ )
 				{
 					// Station hit areas map zone i to button value 55+i, the range Update's level
@@ -2414,7 +2414,7 @@ namespace First
 					{
 						if ( i == currently_selected_level )
 						{
-							sony.Colour(sony.Add ( Sony.SPRITE_STATION_LOSE_OFF_01 + i*6, stations[i,0], stations[i,1], 0 ), 2583691263u );
+							sony.Colour(sony.Add ( Sony.SPRITE_STATION_LOSE_OFF_01 + i*6, stations[i,0], stations[i,1], 0 ), 0x99FFFFFF );
 						}
 					}
 				}
@@ -2431,22 +2431,22 @@ namespace First
 					{
 						if ( Scores.Get_Tutorial(currently_selected_level) == -1 )
 						{
-							fonts.Add(3, "#GUIDANCE##OFF#", (int)SX(61.3f), (int)SY(76.5f), 1, 0, 2868903935u);
+							fonts.Add(3, "#GUIDANCE##OFF#", (int)SX(61.3f), (int)SY(76.5f), 1, 0, 0xAAFFFFFF);
 						}
 						else
 						{
-							fonts.Add(3, "#GUIDANCE##ON#", (int)SX(61.3f), (int)SY(76.5f), 1, 0, uint.MaxValue);
+							fonts.Add(3, "#GUIDANCE##ON#", (int)SX(61.3f), (int)SY(76.5f), 1, 0, 0xFFFFFFFF);
 						}
 					}
 					else
 					{
 						if ( Scores.Get_Tutorial(currently_selected_level) == -1 )
 						{
-							fonts.Add(3, "#GUIDANCE#:#OFF#", (int)SX(61.3f), (int)SY(76.5f), 1, 0, 2868903935u);
+							fonts.Add(3, "#GUIDANCE#:#OFF#", (int)SX(61.3f), (int)SY(76.5f), 1, 0, 0xAAFFFFFF);
 						}
 						else
 						{
-							fonts.Add(3, "#GUIDANCE#:#ON#", (int)SX(61.3f), (int)SY(76.5f), 1, 0, uint.MaxValue);
+							fonts.Add(3, "#GUIDANCE#:#ON#", (int)SX(61.3f), (int)SY(76.5f), 1, 0, 0xFFFFFFFF);
 						}
 					}
 				}
@@ -2463,8 +2463,8 @@ namespace First
 			Clear_Buttons(CLEAR.BOTH);
 			sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
-			fonts.Centre(1, level_names[currently_selected_level], 12, 1, 0, 4294957785u);
-			fonts.Add( 2, string.Format("{0}/{1}", currently_selected_level+1, 12), SX(71), 18, 1, 0, 4294957785u);
+			fonts.Centre(1, level_names[currently_selected_level], 12, 1, 0, 0xFFFFDAD9);
+			fonts.Add( 2, string.Format("{0}/{1}", currently_selected_level+1, 12), SX(71), 18, 1, 0, 0xFFFFDAD9);
 
 
 			// update all the scoreboard elements
@@ -2476,7 +2476,7 @@ namespace First
 				{
 					loading_scores = true;
 					Scores.Get_Scores(currently_selected_level,leaderboard_page);
-					fonts.Centre(2, "#LOADING#", 325, 1, 0, 4294229694u);
+					fonts.Centre(2, "#LOADING#", 325, 1, 0, 0xFFF4BEBE);
 					return;
 				}
 				else
@@ -2490,7 +2490,7 @@ namespace First
 			if ( Scores.Posting_Score )
 			{
 				loading_scores = false;
-				fonts.Centre(2, "#LOADING#", 325, 1, 0, 4294229694u);
+				fonts.Centre(2, "#LOADING#", 325, 1, 0, 0xFFF4BEBE);
 				return;
 			}
 
@@ -2514,11 +2514,11 @@ namespace First
 			// A wide hit area over the top three acts as the global button, with scale 0 so its
 			// sprite is hidden.
 			Add_Button(  Sony.SPRITE_ARROW_RIGHT, Sony.SPRITE_ARROW_RIGHT_PRESSED, Sony.SPRITE_ARROW_RIGHT_ON, 
-						SX(50), 220, SX(60), (int)(Scores.SCORE_TEX_HEIGHT*3.5f), BUTTONS.GLOBAL, uint.MaxValue, 0.0f );
+						SX(50), 220, SX(60), (int)(Scores.SCORE_TEX_HEIGHT*3.5f), BUTTONS.GLOBAL, 0xFFFFFFFF, 0.0f );
 
 			sony.Add ( Sony.SPRITE_SCORE_SEPARATOR, SX(50), (float)((top)-Scores.SCORE_TEX_HEIGHT*0.85f), 0 );
 			
-			sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, SX(26), 220+SY(station_y[currently_selected_level])*0.65f, 0, 0.65f ), uint.MaxValue );
+			sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, SX(26), 220+SY(station_y[currently_selected_level])*0.65f, 0, 0.65f ), 0xFFFFFFFF );
 			sony.Add ( Sony.SPRITE_SCORE_SEPARATOR, SX(50), (float)((top)+rows*Scores.SCORE_TEX_HEIGHT-12), 0 );
 			
 			Online.highscore hi_score;
@@ -2528,12 +2528,12 @@ namespace First
 			{
 				hi_score = Scores.Get_Ranked_Score(currently_selected_level, first+i);	// first coming from the page of the leaderboard
 				
-				uint score_colour = 4294229694u;
+				uint score_colour = 0xFFF4BEBE;
 
 				// A rank of 0 is excluded so that empty rows never match a player who has no rank.
 				if ( Scores.Get_Player_Rank(currently_selected_level).rank == hi_score.rank && hi_score.rank != 0 )
 				{
-					score_colour = uint.MaxValue;
+					score_colour = 0xFFFFFFFF;
 				}
 				obj = sony.Create( hi_score, score_colour, 0 );
 				sony.Set_Position( obj, x, top+i*Scores.SCORE_TEX_HEIGHT );
@@ -2542,18 +2542,18 @@ namespace First
 			
 			// the player's own rank below the page
 			hi_score = Scores.Get_Player_Rank(currently_selected_level);
-			obj = sony.Create( hi_score, uint.MaxValue, 4 );
+			obj = sony.Create( hi_score, 0xFFFFFFFF, 4 );
 			sony.Set_Position( obj, x, top+((float)rows+0.95f)*Scores.SCORE_TEX_HEIGHT );
 			
 			// option to scroll up
 			if ( leaderboard_page > 0 )
 			{
 				Add_Button(  Sony.SPRITE_LEADERBOARD_UP, Sony.SPRITE_LEADERBOARD_UP_PRESSED, Sony.SPRITE_ARROW_UP_ON, 
-					SX(25), 375, 72, 72, BUTTONS.UP, uint.MaxValue, 0.7f );
+					SX(25), 375, 72, 72, BUTTONS.UP, 0xFFFFFFFF, 0.7f );
 			}
 			else
 			{
-				sony.Colour(sony.Add ( Sony.SPRITE_LEADERBOARD_UP, SX(25), 375, 0, 0.7f ), 872415231u );
+				sony.Colour(sony.Add ( Sony.SPRITE_LEADERBOARD_UP, SX(25), 375, 0, 0.7f ), 0x33FFFFFFu );
 			}
 			
 			// option to scroll down
@@ -2574,22 +2574,22 @@ namespace First
 			if ( available )
 			{
 				Add_Button(  Sony.SPRITE_LEADERBOARD_DOWN, Sony.SPRITE_LEADERBOARD_DOWN_PRESSED, Sony.SPRITE_ARROW_DOWN_ON, 
-					SX(25), 530, 72, 72, BUTTONS.DOWN, uint.MaxValue, 0.7f );
+					SX(25), 530, 72, 72, BUTTONS.DOWN, 0xFFFFFFFF, 0.7f );
 			}
 			else
 			{
-				sony.Colour(sony.Add ( Sony.SPRITE_LEADERBOARD_DOWN, SX(25), 530, 0, 0.7f ), 872415231u );
+				sony.Colour(sony.Add ( Sony.SPRITE_LEADERBOARD_DOWN, SX(25), 530, 0, 0.7f ), 0x33FFFFFFu );
 			}
 
 			// jump to the player's own page if they have a rank
 			if ( hi_score.isPlayer )
 			{
 				Add_Button(  Sony.SPRITE_ARROW_RIGHT, Sony.SPRITE_ARROW_RIGHT_PRESSED, Sony.SPRITE_ARROW_RIGHT_ON, 
-					SX(25), 655, 72, 72, BUTTONS.LOCAL, uint.MaxValue, 0.7f );
+					SX(25), 655, 72, 72, BUTTONS.LOCAL, 0xFFFFFFFF, 0.7f );
 			}
 			else
 			{
-				sony.Colour(sony.Add ( Sony.SPRITE_ARROW_RIGHT, SX(25), 655, 0, 0.7f ), 872415231u );
+				sony.Colour(sony.Add ( Sony.SPRITE_ARROW_RIGHT, SX(25), 655, 0, 0.7f ), 0x33FFFFFFu );
 			}
 		}
 
@@ -2597,11 +2597,11 @@ namespace First
 		{
 			
 			Online.highscore score = Scores.Get_Ranked_Score( currently_selected_level, id);
-			uint score_colour = 4294229694u;
+			uint score_colour = 0xFFF4BEBE;
 			
 			if ( Scores.Get_Player_Rank(currently_selected_level).rank == score.rank && score.rank != 0 )
 			{
-				score_colour = uint.MaxValue;
+				score_colour = 0xFFFFFFFF;
 			}
 			
 			int score_object = sony.Create( score, score_colour, id+1 );
@@ -2616,20 +2616,20 @@ namespace First
 			Clear_Buttons(CLEAR.BOTH);
 			sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 
-			fonts.Centre(1, level_names[currently_selected_level], 12, 1, 0, 4294957785u);
-			fonts.Add( 2, string.Format("{0}/{1}", currently_selected_level+1, 12), SX(71), 18, 1, 0, 4294957785u);
+			fonts.Centre(1, level_names[currently_selected_level], 12, 1, 0, 0xFFFFDAD9);
+			fonts.Add( 2, string.Format("{0}/{1}", currently_selected_level+1, 12), SX(71), 18, 1, 0, 0xFFFFDAD9);
 
-			sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, SX(26), 220+SY(station_y[currently_selected_level])*0.65f, 0, 0.65f ), uint.MaxValue );
+			sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, SX(26), 220+SY(station_y[currently_selected_level])*0.65f, 0, 0.65f ), 0xFFFFFFFF );
 		
 			int y_off = 140;
-			y_off += fonts.Add_Multiline( 3, "#ERROR_CONNECTING#", SX(35), y_off, SX(80)-SX(35), 1, 0, 4294957785u);
+			y_off += fonts.Add_Multiline( 3, "#ERROR_CONNECTING#", SX(35), y_off, SX(80)-SX(35), 1, 0, 0xFFFFDAD9);
 
 			if ( y_off < 400 )
 			{
 				y_off = 400;
 			}
 
-			fonts.Centre( 2, string.Format("#YOUR_BEST# {0}", Fonts.Time_String(Scores.Get_Score(currently_selected_level, 0))), y_off, 1, 0, 4294957785u );
+			fonts.Centre( 2, string.Format("#YOUR_BEST# {0}", Fonts.Time_String(Scores.Get_Score(currently_selected_level, 0))), y_off, 1, 0, 0xFFFFDAD9 );
 
 		}
 
@@ -2640,18 +2640,18 @@ namespace First
 			sony.Add ( Sony.SPRITE_SCREEN, SX(50), SY(50), 0 );
 			Add_Button( Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
 						SX(8.5f), 50, 256, 128, BUTTONS.BACK );
-			fonts.Centre(1, "#CREDITS#", 12, 1, 0, 4294957785u);
+			fonts.Centre(1, "#CREDITS#", 12, 1, 0, 0xFFFFDAD9);
 			for ( int i = 0; i < credits.credit_lines.Length; i++ )
 			{
 				if ( !credits.credit_lines[i].is_image )
 				{
-					credits.credit_lines[i].sprite = sony.Create ( Translation.Translate_String(credits.credit_lines[i].text), SX(50), 0, uint.MaxValue, credits.credit_lines[i].font, true );
+					credits.credit_lines[i].sprite = sony.Create ( Translation.Translate_String(credits.credit_lines[i].text), SX(50), 0, 0xFFFFFFFF, credits.credit_lines[i].font, true );
 				}
 				else
 				{
 					credits.credit_lines[i].sprite = sony.Add ( credits.credit_lines[i].image, 0, 0, 0, credits.image_scale );
 				}
-				sony.Colour( credits.credit_lines[i].sprite, 16777215u );
+				sony.Colour( credits.credit_lines[i].sprite, 0x00FFFFFFu );
 			}
 
 			Lightning();
@@ -2661,7 +2661,7 @@ namespace First
 		{
 			// Lightning bolts get random colours from the same palette as the win-screen symbols.
 			// On the language options screen they are recoloured to match the chosen language.
-			uint[] c =  { 4285005312u, 4294928127u, 4294967142u, 4281558783u, 4278255615u, 4294911919u };
+			uint[] c =  { 0xFF67FE00, 0xFFFF66FF, 0xFFFFFF66, 0xFF3366FF, 0xFF00FFFF, 0xFFFF27AF };
 			random_lightning1 = sony.Add ( Sony.SPRITE_SIDE_LIGHTNING, SX(7.2f), SY(58), 0 );
 			random_lightning2 = sony.Set_Rotation( sony.Add ( Sony.SPRITE_SIDE_LIGHTNING, SX(93.3f), SY(45.9f), 0 ), (float)((float)180*FMath.DegToRad) );
 			
@@ -2674,32 +2674,32 @@ namespace First
 				{
 					case (int)LANGUAGE.UK:
 					{
-						sony.Colour(random_lightning1, 4281545727u);
-						sony.Colour(random_lightning2, uint.MaxValue);
+						sony.Colour(random_lightning1, 0xFF3333FF);
+						sony.Colour(random_lightning2, 0xFFFFFFFF);
 					}
 						break;
 					case (int)LANGUAGE.FRANCE:
 					{
-						sony.Colour(random_lightning1, 4294914867u);
-						sony.Colour(random_lightning2, 4281545727u);
+						sony.Colour(random_lightning1, 0xFFFF3333);
+						sony.Colour(random_lightning2, 0xFF3333FF);
 					}
 						break;
 					case (int)LANGUAGE.ITALY:
 					{
-						sony.Colour(random_lightning1, 4281597747u);
-						sony.Colour(random_lightning2, 4281545727u);
+						sony.Colour(random_lightning1, 0xFF33FF33);
+						sony.Colour(random_lightning2, 0xFF3333FF);
 					}
 						break;
 					case (int)LANGUAGE.GERMANY:
 					{
-						sony.Colour(random_lightning1, 4281545727u);
-						sony.Colour(random_lightning2, 4281597951u);
+						sony.Colour(random_lightning1, 0xFF3333FF);
+						sony.Colour(random_lightning2, 0xFF33FFFF);
 					}
 						break;
 					case (int)LANGUAGE.SPAIN:
 					{
-						sony.Colour(random_lightning1, 4281597951u);
-						sony.Colour(random_lightning2, 4281545727u);
+						sony.Colour(random_lightning1, 0xFF33FFFF);
+						sony.Colour(random_lightning2, 0xFF3333FF);
 					}
 						break;
 				}
@@ -2729,7 +2729,7 @@ namespace First
 					{
 						sony.Scale(buttons[i].sprite, 2, 2);
 					}
-					buttons[i].up = up; buttons[i].down = down; buttons[i].x = x; buttons[i].colour = uint.MaxValue;
+					buttons[i].up = up; buttons[i].down = down; buttons[i].x = x; buttons[i].colour = 0xFFFFFFFF;
 					buttons[i].y = y; buttons[i].width = width; buttons[i].height = height; 
 					buttons[i].transmit = transmit; buttons[i].text = ""; buttons[i].label = false;
 					buttons[i].scale = 1.0f; buttons[i].font = 0; buttons[i].on = on;
@@ -2792,7 +2792,7 @@ namespace First
 					{
 						sony.Scale(buttons[i].sprite, 2, 2);
 					}
-					buttons[i].up = up; buttons[i].down = down; buttons[i].x = x; buttons[i].colour = uint.MaxValue;
+					buttons[i].up = up; buttons[i].down = down; buttons[i].x = x; buttons[i].colour = 0xFFFFFFFF;
 					buttons[i].y = y; buttons[i].width = width; buttons[i].height = height;	
 					buttons[i].transmit = transmit; buttons[i].text = text; buttons[i].label = true;
 					buttons[i].scale = scale; buttons[i].font = font; buttons[i].on = on;

@@ -1597,7 +1597,7 @@ namespace First
 
 			// The particle's animation comes from the graphic's table entry. A non-ANIM_NONE
 			// anim_type argument overrides it afterwards.
-			mor = Add(1, x, y, z, graphic, sprite_info[graphic].anim_type, sprite_info[graphic].anim_amount, sprite_info[graphic].anim_max, System.UInt32.MaxValue);
+			mor = Add(1, x, y, z, graphic, sprite_info[graphic].anim_type, sprite_info[graphic].anim_amount, sprite_info[graphic].anim_max, 0xFFFFFFFF);
 			
 			if(mor != -1)
 			{
@@ -1625,7 +1625,7 @@ namespace First
 		{
 			int mor = -1;
 
-			mor = Add(1, x, y, z, graphic, sprite_info[graphic].anim_type, sprite_info[graphic].anim_amount, sprite_info[graphic].anim_max, System.UInt32.MaxValue);
+			mor = Add(1, x, y, z, graphic, sprite_info[graphic].anim_type, sprite_info[graphic].anim_amount, sprite_info[graphic].anim_max, 0xFFFFFFFF);
 			
 			if(mor != -1)
 			{
@@ -1651,12 +1651,12 @@ namespace First
 		{
 			// The scale is 1, and the animation and colour come from the graphic's table entry in
 			// sprite_info.
-			return(Add(1, x, y, z, graphic, sprite_info[graphic].anim_type, sprite_info[graphic].anim_amount, sprite_info[graphic].anim_max, System.UInt32.MaxValue));
+			return(Add(1, x, y, z, graphic, sprite_info[graphic].anim_type, sprite_info[graphic].anim_amount, sprite_info[graphic].anim_max, 0xFFFFFFFF));
 		}
 		
 		public int Add(int graphic, float x, float y, float z, float scale) 
 		{
-			return(Add(scale, x, y, z, graphic, sprite_info[graphic].anim_type, sprite_info[graphic].anim_amount, sprite_info[graphic].anim_max, System.UInt32.MaxValue));
+			return(Add(scale, x, y, z, graphic, sprite_info[graphic].anim_type, sprite_info[graphic].anim_amount, sprite_info[graphic].anim_max, 0xFFFFFFFF));
 		}
 		
 		public int Add(float scale, float x, float y, float z, int graphic, int anim_type, float anim_amount, float max, uint colour)
@@ -1730,7 +1730,7 @@ namespace First
 				sprites[mor].col = colour;
 				
 				// The colour is unpacked with alpha in the top byte and red in the lowest byte.
-				// 0xFF0000FF therefore gives opaque red, and UInt32.MaxValue gives opaque white,
+				// 0xFF0000FF therefore gives opaque red, and 0xFFFFFFFF gives opaque white,
 				// which every plain Add uses.
 				sprites[mor].a = (float) (colour >> 24) / 255;
 				sprites[mor].r = (float) (colour << 24 >> 24) / 255;

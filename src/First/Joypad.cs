@@ -161,17 +161,17 @@ namespace First
 
             // Snapshot of each slot's ID and active flag from before this frame. It is taken
             // before the slots are cleared and refilled below.
-            int[,] ff1 = new int[MAX_TOUCHES, 2];
+            int[,] old_slots = new int[MAX_TOUCHES, 2];
             // make backup
             for (int a = 0; a < MAX_TOUCHES; a++)
             {
                 touches_old[a] = touches[a];
 
-                ff1[a, 0] = touches[a].ID;
+                old_slots[a, 0] = touches[a].ID;
                 if (touches[a].active == true)
-                    ff1[a, 1] = 1;
+                    old_slots[a, 1] = 1;
                 else
-                    ff1[a, 1] = 0;
+                    old_slots[a, 1] = 0;
 
                 touches[a].active = false;
                 touches[a].last_active = false;
@@ -210,7 +210,7 @@ namespace First
 
                     // Marks slot b as already held last frame when its ID matches an ID that was
                     // active in the old slot a, wherever that touch sits this frame.
-                    if (ff1[a, 0] == touches[b].ID && touches[b].active == true && ff1[a, 1] == 1)
+                    if (old_slots[a, 0] == touches[b].ID && touches[b].active == true && old_slots[a, 1] == 1)
                     {
                         touches[b].last_active = true;
 

@@ -119,7 +119,7 @@ namespace First
 
 		/// <summary>
 		/// Pixel centres of the 12 stations on the level map, in zone order. Their hotspots send
-		/// values 55..66.
+		/// LEVEL_0..LEVEL_11.
 		/// </summary>
 		private int[,] stations = new int[,] {{155, 381},  
 											{331, 154},  
@@ -192,7 +192,7 @@ namespace First
 			}
 
 			// check inputs here
-			BUTTONS test = Buttons();
+			BUTTONS pressed = Buttons();
 
 			switch ( current_state )
 			{
@@ -293,7 +293,7 @@ namespace First
 							}
 						}
 
-						if ( test == BUTTONS.START )
+						if ( pressed == BUTTONS.START )
 						{
 							sony.Create(Sony.SPRITE_SCREEN, "screen_game.png");
 							current_state = STATES.PLAY;
@@ -303,7 +303,7 @@ namespace First
 							music_off = false;
 							trigger_menu_music = 0;
 						}
-						if ( test == BUTTONS.SCORES )
+						if ( pressed == BUTTONS.SCORES )
 						{
 							Scores.Clear_Retrieved_Scores(currently_selected_level);
 							current_state = STATES.SCORES;
@@ -311,7 +311,7 @@ namespace First
 							scores_back_button_override = true;
 							Redraw();
 						}
-						if ( test == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
+						if ( pressed == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
 						{
 							if ( Scores.new_score != -1 )
 							{
@@ -342,7 +342,7 @@ namespace First
 
 				case STATES.WIN_PROFANITY:
 				{
-					if ( test == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
+					if ( pressed == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
 					{
 						// Name entry starts again with a new dialog after a profanity rejection.
 						awaiting_input = KEYBOARD.WAITING;
@@ -359,7 +359,7 @@ namespace First
 
 				case STATES.WIN_FAKE:
 				{
-					if ( test == BUTTONS.START )
+					if ( pressed == BUTTONS.START )
 					{
 						sony.Create(Sony.SPRITE_SCREEN, "screen_game.png");
 						current_state = STATES.PLAY;
@@ -368,7 +368,7 @@ namespace First
 						trigger_menu_music = 0;
 					}
 
-					if ( test == BUTTONS.SCORES )
+					if ( pressed == BUTTONS.SCORES )
 					{
 						Scores.Clear_Retrieved_Scores(currently_selected_level);
 						current_state = STATES.SCORES;
@@ -376,7 +376,7 @@ namespace First
 						scores_back_button_override = true;
 						Redraw();
 					}
-					if ( test == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
+					if ( pressed == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
 					{
 						current_state = STATES.LEVEL_SELECT;
 						for ( int i = 0; i < 12; i++ )
@@ -393,7 +393,7 @@ namespace First
 
 				case STATES.ERROR_POST:
 				{
-					if ( test == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
+					if ( pressed == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
 					{
 						current_state = STATES.LEVEL_SELECT;
 						for ( int i = 0; i < 12; i++ )
@@ -418,7 +418,7 @@ namespace First
 				case STATES.GAME_OVER_TOP:
 				case STATES.GAME_OVER_BOTTOM:
 				{
-					if ( test == BUTTONS.BACK )
+					if ( pressed == BUTTONS.BACK )
 					{
 						current_state = STATES.LEVEL_SELECT;
 						for ( int i = 0; i < 12; i++ )
@@ -430,7 +430,7 @@ namespace First
 						}
 						Redraw();
 					}
-					if ( test == BUTTONS.SCORES )
+					if ( pressed == BUTTONS.SCORES )
 					{
 						leaderboard_page = 0;
 						Scores.Clear_Retrieved_Scores(currently_selected_level);
@@ -438,7 +438,7 @@ namespace First
 						current_state = STATES.SCORES;
 						Redraw();
 					}
-					if ( test == BUTTONS.START )
+					if ( pressed == BUTTONS.START )
 					{
 						sony.Create(Sony.SPRITE_SCREEN, "screen_game.png");
 						sounds.Music_Load(1+Zone.current_zone%4);
@@ -449,7 +449,7 @@ namespace First
 
 				case STATES.ERROR:
 				{
-					if ( test == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
+					if ( pressed == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
 					{
 						current_state = STATES.MAIN_MENU;
 						Redraw();
@@ -466,14 +466,14 @@ namespace First
 				case STATES.LEVEL_SELECT:
 				{
 					scores_back_button_override = false;
-					// Values 55..66 are station hotspots, one per zone, giving zone = value - 55.
-					if ( (int)test >= 55 && (int)test <= 66 )
+					// LEVEL_0..LEVEL_11 are station hotspots, one per zone, giving zone = value - LEVEL_0.
+					if ( pressed >= BUTTONS.LEVEL_0 && pressed <= BUTTONS.LEVEL_11 )
 					{
-						currently_selected_level = (int)test - 55;
+						currently_selected_level = pressed - BUTTONS.LEVEL_0;
 						Redraw();
 					}
 
-					if ( test == BUTTONS.GO )
+					if ( pressed == BUTTONS.GO )
 					{
 						sony.Create(Sony.SPRITE_SCREEN, "screen_game.png");
 						current_state = STATES.PLAY;
@@ -484,7 +484,7 @@ namespace First
 						trigger_menu_music = 0;
 					}
 
-					if ( test == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
+					if ( pressed == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
 					{
 						sony.Create(Sony.SPRITE_SCREEN, "screen_menu.png");
 						current_state = STATES.MAIN_MENU;
@@ -492,7 +492,7 @@ namespace First
 						sounds.Play(Sounds.SOUND_BUTTON_CANCEL, 120, 0);
 					}
 
-					if ( test == BUTTONS.LEFT )
+					if ( pressed == BUTTONS.LEFT )
 					{
 						currently_selected_level--;
 						if ( currently_selected_level < 0 )
@@ -502,7 +502,7 @@ namespace First
 						Redraw();
 					}
 
-					if ( test == BUTTONS.RIGHT )
+					if ( pressed == BUTTONS.RIGHT )
 					{
 						currently_selected_level++;
 						if ( currently_selected_level > 11 )
@@ -511,7 +511,7 @@ namespace First
 						}
 						Redraw();
 					}
-					if ( test == BUTTONS.CONTROL )
+					if ( pressed == BUTTONS.CONTROL )
 					{
 						// Tapping the control flips the zone's guidance between -1 (off) and 0
 						// (on).
@@ -532,7 +532,7 @@ namespace First
 
 				case STATES.MAIN_MENU:
 				{
-					if ( test == BUTTONS.PLAY )
+					if ( pressed == BUTTONS.PLAY )
 					{
 						current_state = STATES.LEVEL_SELECT;
 						for ( int i = 0; i < 12; i++ )
@@ -546,13 +546,13 @@ namespace First
 						sounds.Play(Sounds.SOUND_BUTTON_ACTION, 120, 0);
 					}
 
-					if ( test == BUTTONS.OPTIONS )
+					if ( pressed == BUTTONS.OPTIONS )
 					{
 						current_state = STATES.OPTIONS;
 						Redraw();
 					}
 
-					if ( test == BUTTONS.SCORES )
+					if ( pressed == BUTTONS.SCORES )
 					{
 						leaderboard_page = 0;
 						Scores.update_ranks = true;
@@ -560,13 +560,13 @@ namespace First
 						Redraw();
 					}
 
-					if ( test == BUTTONS.TROPHIES )
+					if ( pressed == BUTTONS.TROPHIES )
 					{
 						current_state = STATES.TROPHIES;
 						Redraw();
 					}
 
-					if ( test == BUTTONS.HELP )
+					if ( pressed == BUTTONS.HELP )
 					{
 						current_state = STATES.HELP1;
 						Redraw();
@@ -591,7 +591,7 @@ namespace First
 					dead_timer--;
 					// Startup ends on a tap or once the 200-frame timer set in Redraw runs out.
 					// The language screen is shown first on a first play.
-					if ( test == BUTTONS.START || dead_timer < 0 )
+					if ( pressed == BUTTONS.START || dead_timer < 0 )
 					{
 						dead_timer = 0;
 						sony.Create(Sony.SPRITE_SCREEN, "screen_menu.png");
@@ -608,36 +608,36 @@ namespace First
 
 				case STATES.LANGUAGE:
 				{
-					if ( test == BUTTONS.UK )
+					if ( pressed == BUTTONS.UK )
 					{
 						Scores.language = (int)LANGUAGE.UK;
 					}
 
-					if ( test == BUTTONS.ITALY )
+					if ( pressed == BUTTONS.ITALY )
 					{
 						Scores.language = (int)LANGUAGE.ITALY;
 					}
 
-					if ( test == BUTTONS.GERMANY )
+					if ( pressed == BUTTONS.GERMANY )
 					{
 						Scores.language = (int)LANGUAGE.GERMANY;
 					}
 
-					if ( test == BUTTONS.SPAIN )
+					if ( pressed == BUTTONS.SPAIN )
 					{
 						Scores.language = (int)LANGUAGE.SPAIN;
 					}
 
-					if ( test == BUTTONS.FRANCE )
+					if ( pressed == BUTTONS.FRANCE )
 					{
 						Scores.language = (int)LANGUAGE.FRANCE;
 					}
 
-					if ( test == BUTTONS.UK || 
-						 test == BUTTONS.ITALY || 
-						 test == BUTTONS.GERMANY || 
-						 test == BUTTONS.SPAIN || 
-						 test == BUTTONS.FRANCE )
+					if ( pressed == BUTTONS.UK || 
+						 pressed == BUTTONS.ITALY || 
+						 pressed == BUTTONS.GERMANY || 
+						 pressed == BUTTONS.SPAIN || 
+						 pressed == BUTTONS.FRANCE )
 					{
 						Scores.Save();
 						current_state = STATES.MAIN_MENU;
@@ -700,23 +700,23 @@ namespace First
 					sony.Scale( music_bar, (Scores.music/64.0f), 2.0f );
 
 
-					if ( test == BUTTONS.CREDITS )
+					if ( pressed == BUTTONS.CREDITS )
 					{
 						credits.Reset_Scroll();
 						current_state = STATES.CREDITS;
 						Redraw();
 					}
-					if ( test == BUTTONS.LANGUAGE )
+					if ( pressed == BUTTONS.LANGUAGE )
 					{
 						current_state = STATES.OPT_LANGUAGE;
 						Redraw();
 					}
-					if ( test == BUTTONS.EXTRAS )
+					if ( pressed == BUTTONS.EXTRAS )
 					{
 						current_state = STATES.OPT_EXTRAS;
 						Redraw();
 					}
-					if ( test == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
+					if ( pressed == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
 					{
 						current_state = STATES.MAIN_MENU;
 						if ( Scores.need_to_save )
@@ -730,32 +730,32 @@ namespace First
 
 				case STATES.OPT_LANGUAGE:
 				{
-					if ( test == BUTTONS.UK )
+					if ( pressed == BUTTONS.UK )
 					{
 						Scores.language = (int)LANGUAGE.UK;
 					}
 
-					if ( test == BUTTONS.ITALY )
+					if ( pressed == BUTTONS.ITALY )
 					{
 						Scores.language = (int)LANGUAGE.ITALY;
 					}
 
-					if ( test == BUTTONS.GERMANY )
+					if ( pressed == BUTTONS.GERMANY )
 					{
 						Scores.language = (int)LANGUAGE.GERMANY;
 					}
 
-					if ( test == BUTTONS.SPAIN )
+					if ( pressed == BUTTONS.SPAIN )
 					{
 						Scores.language = (int)LANGUAGE.SPAIN;
 					}
 
-					if ( test == BUTTONS.FRANCE )
+					if ( pressed == BUTTONS.FRANCE )
 					{
 						Scores.language = (int)LANGUAGE.FRANCE;
 					}
 
-					if ( test == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
+					if ( pressed == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
 					{
 						if ( Scores.need_to_save )
 						{
@@ -765,11 +765,11 @@ namespace First
 						Redraw();
 					}
 
-					if ( test == BUTTONS.UK || 
-						 test == BUTTONS.ITALY || 
-						 test == BUTTONS.GERMANY || 
-						 test == BUTTONS.SPAIN || 
-						 test == BUTTONS.FRANCE )
+					if ( pressed == BUTTONS.UK || 
+						 pressed == BUTTONS.ITALY || 
+						 pressed == BUTTONS.GERMANY || 
+						 pressed == BUTTONS.SPAIN || 
+						 pressed == BUTTONS.FRANCE )
 					{
 						Clear_Buttons(CLEAR.BOTH);
 						// Choosing a language rebuilds the screen in place, so the title and
@@ -832,19 +832,19 @@ namespace First
 
 				case STATES.OPT_EXTRAS:
 				{
-					if ( test == BUTTONS.VELOCITY )
+					if ( pressed == BUTTONS.VELOCITY )
 					{
 						System.Console.WriteLine("shell time");
 						Shell.Action act = Shell.Action.BrowserAction("http://www.game-one.example");
 						Shell.Execute(ref act);
 					}
-					if ( test == BUTTONS.COCONUT )
+					if ( pressed == BUTTONS.COCONUT )
 					{
 						Shell.Action act = Shell.Action.BrowserAction("http://www.game-two.example");
 						Shell.Execute(ref act);
 					}
 
-					if ( test == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
+					if ( pressed == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
 					{
 						current_state = STATES.OPTIONS;
 						Redraw();
@@ -1003,7 +1003,7 @@ namespace First
 					}
 
 					// left button is pressed
-					if ( test == BUTTONS.LEFT )
+					if ( pressed == BUTTONS.LEFT )
 					{
 						currently_selected_level--;
 						if ( currently_selected_level < 0 )
@@ -1032,7 +1032,7 @@ namespace First
 					}
 
 					// right button is pressed
-					if ( test == BUTTONS.RIGHT )
+					if ( pressed == BUTTONS.RIGHT )
 					{
 						currently_selected_level++;
 						if ( currently_selected_level > 11 )
@@ -1061,7 +1061,7 @@ namespace First
 					}
 
 					// up button is pressed
-					if ( test == BUTTONS.UP )
+					if ( pressed == BUTTONS.UP )
 					{
 						leaderboard_page--;
 						Scores.update_ranks = true;
@@ -1084,7 +1084,7 @@ namespace First
 					}
 
 					// down button is pressed
-					if ( test == BUTTONS.DOWN )
+					if ( pressed == BUTTONS.DOWN )
 					{
 						leaderboard_page++;
 						Scores.update_ranks = true;
@@ -1107,7 +1107,7 @@ namespace First
 					}
 
 					// online - global button is pressed
-					if ( test == BUTTONS.GLOBAL )
+					if ( pressed == BUTTONS.GLOBAL )
 					{
 						leaderboard_page = 0;
 						Scores.update_ranks = true;
@@ -1130,7 +1130,7 @@ namespace First
 					}
 
 					// local button is pressed, jump to the player's own page
-					if ( test == BUTTONS.LOCAL )
+					if ( pressed == BUTTONS.LOCAL )
 					{
 						// This jumps to the page that holds the player's rank.
 						leaderboard_page = Scores.Page_For_Rank(Scores.Get_Player_Rank(currently_selected_level).rank);
@@ -1153,7 +1153,7 @@ namespace First
 					}
 
 					// back button is used
-					if ( test == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
+					if ( pressed == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
 					{
 						// When scores were opened from the win screen, back returns to a rebuilt
 						// win screen instead of the menus.
@@ -1191,16 +1191,16 @@ namespace First
 
 				case STATES.TROPHIES:
 				{
-					// Button values 35..54 are the trophy grid. Only 35..46 are created, one per
-					// trophy.
-					if ( (int)test >= 35 && (int)test <= 54 )
+					// Button values TROPHY_0..TROPHY_19 are the trophy grid. Only TROPHY_0..TROPHY_11 are
+					// created, one per trophy.
+					if ( pressed >= BUTTONS.TROPHY_0 && pressed <= BUTTONS.TROPHY_19 )
 					{
 						current_state = STATES.TROPHY;
-						current_trophy = (int)test - 35;
+						current_trophy = pressed - BUTTONS.TROPHY_0;
 						Redraw();
 					}
 
-					if ( test == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
+					if ( pressed == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
 					{
 						current_state = STATES.MAIN_MENU;
 						Redraw();
@@ -1210,7 +1210,7 @@ namespace First
 
 				case STATES.TROPHY:
 				{
-					if ( test == BUTTONS.CONFIRM || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
+					if ( pressed == BUTTONS.CONFIRM || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
 					{
 						current_state = STATES.TROPHIES;
 						Redraw();
@@ -1234,12 +1234,12 @@ namespace First
 				case STATES.HELP14:
 				case STATES.HELP15:
 				{
-					if ( test == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
+					if ( pressed == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
 					{
 						current_state = STATES.MAIN_MENU;
 						Redraw();
 					}
-					if ( test == BUTTONS.LEFT )
+					if ( pressed == BUTTONS.LEFT )
 					{
 						// Help pages step through the enum and wrap from 1 to 15 and back.
 						current_state--;
@@ -1249,7 +1249,7 @@ namespace First
 						}
 						Redraw();
 					}
-					if ( test == BUTTONS.RIGHT )
+					if ( pressed == BUTTONS.RIGHT )
 					{
 						current_state++;
 						if ( current_state > STATES.HELP15 )
@@ -1263,7 +1263,7 @@ namespace First
 
 				case STATES.CREDITS:
 				{
-					if ( test == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
+					if ( pressed == BUTTONS.BACK || (Joypad.back && !Joypad.back_old) || (Joypad.circle && !Joypad.circle_old) )
 					{
 						current_state = STATES.OPTIONS;
 					}
@@ -1290,7 +1290,7 @@ namespace First
 			{
 				// The selection is remembered here so that the navigation sound plays only when a
 				// d-pad press actually moves it.
-				int d_p_a_d = current_selection;
+				int old_selection = current_selection;
 
 				if ( Joypad.left )
 				{
@@ -1329,7 +1329,7 @@ namespace First
 					}
 				}
 
-				if ( d_p_a_d != current_selection )
+				if ( old_selection != current_selection )
 				{
 					sounds.Play(Sounds.SOUND_MENU_MOVE, 120, 0);
 				}
@@ -1551,10 +1551,10 @@ namespace First
 		public void Redraw ()
 		{
 			string one, two, three, four;
-			int thirds_x;
-			int thirds_y;
-			int l_down;
-			int l_up;
+			int first_x;
+			int first_y;
+			int second_x;
+			int second_y;
 			int time_x;
 			int best_x;
 
@@ -2019,13 +2019,13 @@ namespace First
 				{
 					// Lines scroll up as pos grows. A line starts at the bottom edge when pos
 					// equals its own py.
-					int python = credits.credit_lines[i].py - (int)credits.pos + credits.bottom ;
+					int line_y = credits.credit_lines[i].py - (int)credits.pos + credits.bottom ;
 
 					// A line is drawn only while it sits wholly between top and bottom. Outside
 					// that band it is tinted fully transparent rather than removed.
-					if ( python > credits.top && python < credits.bottom - credits.credit_lines[i].height )
+					if ( line_y > credits.top && line_y < credits.bottom - credits.credit_lines[i].height )
 					{
-						sony.Set_Position( credits.credit_lines[i].sprite, SX(50), python );
+						sony.Set_Position( credits.credit_lines[i].sprite, SX(50), line_y );
 						// Alpha_For_Line is added to a base RGB tint, so the fade is carried in
 						// the alpha bits of the colour.
 						sony.Colour( credits.credit_lines[i].sprite, (uint)(credits.Alpha_For_Line(i))+0x00FFDAD9u );
@@ -2056,16 +2056,16 @@ namespace First
 					for ( int j = 0; j < 4; j++ )
 					{
 						// Trophies are laid out in a 3 by 4 grid. Trophy index j+i*4 maps to
-						// button value 35+index, which Update turns back with test-35.
+						// button value TROPHY_0+index, which Update turns back with pressed-TROPHY_0.
 						if ( Scores.Get_Trophy(j+i*4) == 1000 )
 						{
 							Add_Button(  Sony.SPRITE_TROPHY_LIGHT, Sony.SPRITE_TROPHY_DARK, Sony.SPRITE_TROPHY_ON, 
-								SX(27.5f) + j*SX(15), 270+(int)(170*i), 226, 226, (BUTTONS)(35+j+i*4) );
+								SX(27.5f) + j*SX(15), 270+(int)(170*i), 226, 226, BUTTONS.TROPHY_0+j+i*4 );
 						}
 						else
 						{
 							Add_Button(  Sony.SPRITE_TROPHY_DARK, Sony.SPRITE_TROPHY_LIGHT, Sony.SPRITE_TROPHY_OFF, 
-								SX(27.5f) + j*SX(15), 270+(int)(170*i), 226, 226, (BUTTONS)(35+j+i*4) );
+								SX(27.5f) + j*SX(15), 270+(int)(170*i), 226, 226, BUTTONS.TROPHY_0+j+i*4 );
 						}
 					}
 				}
@@ -2148,127 +2148,127 @@ namespace First
 				// for this and for the ++/-- paging in Update.
 				fonts.Centre(1, "#INSTRUCTIONS# " + (1 + (int)current_state - (int)STATES.HELP1) + "/" + ((int)STATES.HELP15 - (int)STATES.HELP1 + 1), 12, 2, 0, 0xFFF4BEBE );
 				
-				thirds_x = SX(34);
-				thirds_y = SY(35);	// y coord of icon image
-				l_down = SX(66);	// x coord of the second image
-				l_up = SY(35);		// y coord of the second image
+				first_x = SX(34);
+				first_y = SY(35);	// y coord of icon image
+				second_x = SX(66);	// x coord of the second image
+				second_y = SY(35);		// y coord of the second image
 				int text_y = SY(51);	// start of text
 				int ins_id = (int)current_state + 1 - (int)STATES.HELP1;
 				
 				string t_str = "";
 				string d_str = "";
 				
-				int multiple = Sony.SPRITE_SCREEN;
-				int emerge = Sony.SPRITE_SCREEN;
+				int first_image = 0;
+				int second_image = 0;
 				
 				if ( current_state == STATES.HELP1 )
 				{
-					multiple = Sony.SPRITE_INSTRUCTION_01_A;
-					emerge = Sony.SPRITE_INSTRUCTION_01_B;
+					first_image = Sony.SPRITE_INSTRUCTION_01_A;
+					second_image = Sony.SPRITE_INSTRUCTION_01_B;
 					t_str = "#INS_TITLE_OVERVIEW#";
 					d_str = "#INS_BODY_OVERVIEW_" + ins_id + "#";
 				}
 				if ( current_state == STATES.HELP2 )
 				{
-					multiple = Sony.SPRITE_INSTRUCTION_08_B;
-					emerge = Sony.SPRITE_INSTRUCTION_01_A;
+					first_image = Sony.SPRITE_INSTRUCTION_08_B;
+					second_image = Sony.SPRITE_INSTRUCTION_01_A;
 					t_str = "#INS_TITLE_OVERVIEW#";
 					d_str = "#INS_BODY_OVERVIEW_" + ins_id + "#";
 				}
 				if ( current_state == STATES.HELP3 )
 				{
-					multiple = Sony.SPRITE_INSTRUCTION_03_A;
-					emerge = Sony.SPRITE_INSTRUCTION_03_B;
+					first_image = Sony.SPRITE_INSTRUCTION_03_A;
+					second_image = Sony.SPRITE_INSTRUCTION_03_B;
 					t_str = "#INS_TITLE_COLLECTING#";
 					d_str = "#INS_BODY_COLLECTING#";
 				}
 				if ( current_state == STATES.HELP4 )
 				{
-					multiple = Sony.SPRITE_INSTRUCTION_04_A;
-					emerge = Sony.SPRITE_INSTRUCTION_04_B;
+					first_image = Sony.SPRITE_INSTRUCTION_04_A;
+					second_image = Sony.SPRITE_INSTRUCTION_04_B;
 					t_str = "#INS_TITLE_BALANCING#";
 					d_str = "#INS_BODY_BALANCING#";
 				}
 				if ( current_state == STATES.HELP5 )
 				{
-					multiple = Sony.SPRITE_INSTRUCTION_05_A;
-					emerge = Sony.SPRITE_INSTRUCTION_05_B;
+					first_image = Sony.SPRITE_INSTRUCTION_05_A;
+					second_image = Sony.SPRITE_INSTRUCTION_05_B;
 					t_str = "#INS_TITLE_DRAINING#";
 					d_str = "#INS_BODY_DRAINING#";
 				}
 				if ( current_state == STATES.HELP6 )
 				{
-					multiple = Sony.SPRITE_INSTRUCTION_05_A;
-					emerge = Sony.SPRITE_INSTRUCTION_06_B;
+					first_image = Sony.SPRITE_INSTRUCTION_05_A;
+					second_image = Sony.SPRITE_INSTRUCTION_06_B;
 					t_str = "#INS_TITLE_OVERLOADING#";
 					d_str = "#INS_BODY_OVERLOADING#";
 				}
 				if ( current_state == STATES.HELP7 )
 				{
-					multiple = Sony.SPRITE_INSTRUCTION_07_A;
-					emerge = Sony.SPRITE_INSTRUCTION_06_B;
+					first_image = Sony.SPRITE_INSTRUCTION_07_A;
+					second_image = Sony.SPRITE_INSTRUCTION_06_B;
 					t_str = "#INS_TITLE_EMPTY#";
 					d_str = "#INS_BODY_EMPTY#";
 				}
 				if ( current_state == STATES.HELP8 )
 				{
-					multiple = Sony.SPRITE_INSTRUCTION_08_A;
-					emerge = Sony.SPRITE_INSTRUCTION_08_B;
+					first_image = Sony.SPRITE_INSTRUCTION_08_A;
+					second_image = Sony.SPRITE_INSTRUCTION_08_B;
 					t_str = "#INS_TITLE_MIXING#";
 					d_str = "#INS_BODY_MIXING#";
 				}
 				if ( current_state == STATES.HELP9 )
 				{
-					multiple = Sony.SPRITE_INSTRUCTION_13_A;
-					emerge = Sony.SPRITE_INSTRUCTION_13_B;
+					first_image = Sony.SPRITE_INSTRUCTION_13_A;
+					second_image = Sony.SPRITE_INSTRUCTION_13_B;
 					t_str = "#INS_TITLE_MEMORISE#";
 					d_str = "#INS_BODY_MEMORISE#";
 				}
 				if ( current_state == STATES.HELP10 )
 				{
-					multiple = Sony.SPRITE_INSTRUCTION_09_A;
-					emerge = Sony.SPRITE_INSTRUCTION_09_B;
+					first_image = Sony.SPRITE_INSTRUCTION_09_A;
+					second_image = Sony.SPRITE_INSTRUCTION_09_B;
 					t_str = "#INS_TITLE_UNDETECTED#";
 					d_str = "#INS_BODY_UNDETECTED#";
 				}
 				if ( current_state == STATES.HELP11 )
 				{
-					multiple = Sony.SPRITE_INSTRUCTION_10_A;
-					emerge = Sony.SPRITE_INSTRUCTION_10_B;
+					first_image = Sony.SPRITE_INSTRUCTION_10_A;
+					second_image = Sony.SPRITE_INSTRUCTION_10_B;
 					t_str = "#INS_TITLE_MULTIPLE#";
 					d_str = "#INS_BODY_MULTIPLE#";
 				}
 				if ( current_state == STATES.HELP12 )
 				{
-					multiple = Sony.SPRITE_INSTRUCTION_11_A;
-					emerge = Sony.SPRITE_INSTRUCTION_11_B;
+					first_image = Sony.SPRITE_INSTRUCTION_11_A;
+					second_image = Sony.SPRITE_INSTRUCTION_11_B;
 					t_str = "#INS_TITLE_PAIRED#";
 					d_str = "#INS_BODY_PAIRED#";
 				}
 				if ( current_state == STATES.HELP13 )
 				{
-					multiple = Sony.SPRITE_INSTRUCTION_12_A;
-					emerge = Sony.SPRITE_INSTRUCTION_12_B;
+					first_image = Sony.SPRITE_INSTRUCTION_12_A;
+					second_image = Sony.SPRITE_INSTRUCTION_12_B;
 					t_str = "#INS_TITLE_CONTAMINATED#";
 					d_str = "#INS_BODY_CONTAMINATED#";
 				}
 				if ( current_state == STATES.HELP14 )
 				{		
-					multiple = Sony.SPRITE_INSTRUCTION_14_A;
-					emerge = Sony.SPRITE_INSTRUCTION_14_B;
+					first_image = Sony.SPRITE_INSTRUCTION_14_A;
+					second_image = Sony.SPRITE_INSTRUCTION_14_B;
 					t_str = "#INS_TITLE_FREEZE#";
 					d_str = "#INS_BODY_GAUGE_FREEZE#";
 				}
 				if ( current_state == STATES.HELP15 )
 				{		
-					multiple = Sony.SPRITE_INSTRUCTION_15_A;
-					emerge = Sony.SPRITE_INSTRUCTION_15_B;
+					first_image = Sony.SPRITE_INSTRUCTION_15_A;
+					second_image = Sony.SPRITE_INSTRUCTION_15_B;
 					t_str = "#INS_TITLE_EXTRATIME#";
 					d_str = "#INS_BODY_CLOCK_FREEZE#";
 				}
 				
-				sony.Add ( multiple, thirds_x, thirds_y, 0  );
-				sony.Add ( emerge, l_down, l_up, 0  );
+				sony.Add ( first_image, first_x, first_y, 0  );
+				sony.Add ( second_image, second_x, second_y, 0  );
 				fonts.Add(2, t_str, SX(20), text_y, 1, 0, 0xFFFFDAD9);
 				text_y += 12; 
 				text_y += fonts.Add_Multiline( 3, d_str, SX(20), text_y, SX(80)-SX(20), 1, 0, 0xFFFFDAD9);
@@ -2378,9 +2378,9 @@ namespace First
 				fonts.Add(2, "#ATMOSPHERE# " + total + "%", (int)SX(75  ), 80, 1, 0, 0xFFF4BEBE);
 				for ( int i = 0; i < 12; i++ )
 				{
-					// Station hit areas map zone i to button value 55+i, the range Update's level
+					// Station hit areas map zone i to button value LEVEL_0+i, the range Update's level
 					// check accepts.
-					Add_Button( -1, -1, -1, stations[i,0], stations[i,1], 128, 128, (BUTTONS)(55+i) );
+					Add_Button( -1, -1, -1, stations[i,0], stations[i,1], 128, 128, BUTTONS.LEVEL_0+i );
 
 					// Offsets 93..96 within a station's 6-sprite block choose the icon for
 					// completed or open, selected or not. Locked stations draw only when selected,

@@ -617,7 +617,6 @@ namespace First {
 				Kill_Get (get_scores);
 			}
 			if (post_return.succeeded) {
-				Online.PostHighScore.Response stuff = post_return.response;
 				Console.WriteLine ("post success, " + post_retro.ToString ());
 				Post_Score_Success = true;
 				if (post_retro) {

@@ -1163,7 +1163,7 @@ namespace First
 		
 		public int Create(string text, int x, int y, uint colour, int font, bool shift)
 		{
-			int mor = -1;
+			int slot = -1;
 
 			// Text sprites use a ring of the twenty slots SPRITE_TEXT1 to SPRITE_TEXT20. The
 			// twenty-first call reuses SPRITE_TEXT1 and disposes its texture even if a sprite from
@@ -1187,11 +1187,11 @@ namespace First
 			// size, because Add centres the sprite on the point it is given.
 			if(shift)
 			{
-				mor = Add(next_text, x + (sprite_info[next_text].draw_width / 2), y + (sprite_info[next_text].draw_height / 2), 0);
+				slot = Add(next_text, x + (sprite_info[next_text].draw_width / 2), y + (sprite_info[next_text].draw_height / 2), 0);
 			}
 			else
 			{
-				mor = Add(next_text, x, y, 0);
+				slot = Add(next_text, x, y, 0);
 			}
 			
 			next_text ++;
@@ -1200,7 +1200,7 @@ namespace First
 				next_text = SPRITE_TEXT1;
 			}
 			
-			return(mor);
+			return(slot);
 		}
 		
 		public int Create(Online.highscore score, uint color, int reserved_sprite)
@@ -1593,58 +1593,58 @@ namespace First
 		
 		public int Add_Particle(int graphic, float x, float y, float z, float speed, int anim_type, int lifespan)
 		{
-			int mor = -1;
+			int slot = -1;
 
 			// The particle's animation comes from the graphic's table entry. A non-ANIM_NONE
 			// anim_type argument overrides it afterwards.
-			mor = Add(1, x, y, z, graphic, sprite_info[graphic].anim_type, sprite_info[graphic].anim_amount, sprite_info[graphic].anim_max, 0xFFFFFFFF);
+			slot = Add(1, x, y, z, graphic, sprite_info[graphic].anim_type, sprite_info[graphic].anim_amount, sprite_info[graphic].anim_max, 0xFFFFFFFF);
 			
-			if(mor != -1)
+			if(slot != -1)
 			{
 				if(anim_type != ANIM_NONE)
 				{
-					sprites[mor].anim_type = anim_type;
+					sprites[slot].anim_type = anim_type;
 				}
 
 				// Each velocity component is drawn from -50 to 49 and divided by speed. With speed
 				// 100, dx and dy fall between -0.5 and 0.49. A speed of 0 gives infinite or NaN
 				// velocity.
-				sprites[mor].dx = (random.Next(100) - 50f) / speed;
-				sprites[mor].dy = (random.Next(100) - 50f) / speed;
+				sprites[slot].dx = (random.Next(100) - 50f) / speed;
+				sprites[slot].dy = (random.Next(100) - 50f) / speed;
 				// Particles start invisible and fade in over 60 updates. A lifespan of 0 or less
 				// means they never fade out on their own and end only when they leave the screen.
-				sprites[mor].type = TYPE_FADEIN;
-				sprites[mor].a = 0;
-				sprites[mor].lifespan = lifespan;
+				sprites[slot].type = TYPE_FADEIN;
+				sprites[slot].a = 0;
+				sprites[slot].lifespan = lifespan;
 			}
 			
-			return(mor);
+			return(slot);
 		}
 		
 		public int Add_Particle(int graphic, float x, float y, float z, float dx, float dy, int anim_type, int lifespan)
 		{
-			int mor = -1;
+			int slot = -1;
 
-			mor = Add(1, x, y, z, graphic, sprite_info[graphic].anim_type, sprite_info[graphic].anim_amount, sprite_info[graphic].anim_max, 0xFFFFFFFF);
+			slot = Add(1, x, y, z, graphic, sprite_info[graphic].anim_type, sprite_info[graphic].anim_amount, sprite_info[graphic].anim_max, 0xFFFFFFFF);
 			
-			if(mor != -1)
+			if(slot != -1)
 			{
 				if(anim_type != ANIM_NONE)
 				{
-					sprites[mor].anim_type = anim_type;
+					sprites[slot].anim_type = anim_type;
 				}
 
 				// Here dx and dy are given directly and in the same units that Update adds each
 				// step. A positive dy moves the particle up at first.
-				sprites[mor].dx = dx;
-				sprites[mor].dy = dy;
+				sprites[slot].dx = dx;
+				sprites[slot].dy = dy;
 
-				sprites[mor].type = TYPE_FADEIN;
-				sprites[mor].a = 0;
-				sprites[mor].lifespan = lifespan;
+				sprites[slot].type = TYPE_FADEIN;
+				sprites[slot].a = 0;
+				sprites[slot].lifespan = lifespan;
 			}
 			
-			return(mor);
+			return(slot);
 		}
 		
 		public int Add(int graphic, float x, float y, float z) 
@@ -1663,21 +1663,21 @@ namespace First
 		{
 			bool place_found = false;
 			int loop;
-			int mor = -1;
+			int slot = -1;
 			
 			// The free-slot search tries two hints first: maybe_free, the slot after the last one
 			// taken, and maybe_dead, the last slot killed. It falls back to a full scan only if
 			// both are in use. This makes the common case constant time.
 			if(!sprites[maybe_free].active)
 			{
-				mor = maybe_free;
-				sprites[mor].active = true;
+				slot = maybe_free;
+				sprites[slot].active = true;
 				place_found = true;
 			}
 			else if(!sprites[maybe_dead].active)
 			{
-				mor = maybe_dead;
-				sprites[mor].active = true;
+				slot = maybe_dead;
+				sprites[slot].active = true;
 				place_found = true;
 			}
 			else
@@ -1687,7 +1687,7 @@ namespace First
 					if(!sprites[loop].active && !place_found) // find free space for a new sprite
 					{
 						place_found = true;
-						mor = loop;
+						slot = loop;
 						sprites[loop].active = true;
 						maybe_free = loop;
 						break;
@@ -1714,97 +1714,97 @@ namespace First
 				y *= y_scaler;
 				x *= x_scaler;
 		
-				sprites[mor].active = true;
-				sprites[mor].rotation = 0;
-				sprites[mor].last_x = 99;
-				sprites[mor].last_y = 999;
-				sprites[mor].x = x;
-				sprites[mor].y = y;
-				sprites[mor].type = TYPE_NORMAL;
+				sprites[slot].active = true;
+				sprites[slot].rotation = 0;
+				sprites[slot].last_x = 99;
+				sprites[slot].last_y = 999;
+				sprites[slot].x = x;
+				sprites[slot].y = y;
+				sprites[slot].type = TYPE_NORMAL;
 
 				// Every sprite gets a 32 by 32 logical size whatever its graphic. Only the
 				// particle off-screen bound in Update reads it.
-				sprites[mor].width = 32;
-				sprites[mor].height = 32;
+				sprites[slot].width = 32;
+				sprites[slot].height = 32;
 				 
-				sprites[mor].col = colour;
+				sprites[slot].col = colour;
 				
 				// The colour is unpacked with alpha in the top byte and red in the lowest byte.
 				// 0xFF0000FF therefore gives opaque red, and 0xFFFFFFFF gives opaque white,
 				// which every plain Add uses.
-				sprites[mor].a = (float) (colour >> 24) / 255;
-				sprites[mor].r = (float) (colour << 24 >> 24) / 255;
-				sprites[mor].g = (float) (colour << 16 >> 24) / 255;
-				sprites[mor].b = (float) (colour << 8 >> 24) / 255;
+				sprites[slot].a = (float) (colour >> 24) / 255;
+				sprites[slot].r = (float) (colour << 24 >> 24) / 255;
+				sprites[slot].g = (float) (colour << 16 >> 24) / 255;
+				sprites[slot].b = (float) (colour << 8 >> 24) / 255;
 
-				sprites[mor].scale = scale;
-				sprites[mor].scale_x = scale;
-				sprites[mor].scale_y = scale;
+				sprites[slot].scale = scale;
+				sprites[slot].scale_x = scale;
+				sprites[slot].scale_y = scale;
 				
-				sprites[mor].graphic = graphic;
-				sprites[mor].frame = 0;
+				sprites[slot].graphic = graphic;
+				sprites[slot].frame = 0;
 				
 				// Decreasing animations start from max so their first step counts down from the
 				// top.
 				switch(anim_type)
 				{
 				case ANIM_DECREASE:
-					sprites[mor].frame = max;
+					sprites[slot].frame = max;
 					break;
 					
 				case ANIM_DECREASE_AND_DIE:
-					sprites[mor].frame = max;
+					sprites[slot].frame = max;
 					break;
 
 				case ANIM_DECREASE_AND_STOP:
-					sprites[mor].frame = max;
+					sprites[slot].frame = max;
 					break;
 				}
 				
-				sprites[mor].anim_amount = anim_amount;
-				sprites[mor].anim_max = max;
-				sprites[mor].anim_min = 0;
-				sprites[mor].anim_type = anim_type;
+				sprites[slot].anim_amount = anim_amount;
+				sprites[slot].anim_max = max;
+				sprites[slot].anim_min = 0;
+				sprites[slot].anim_type = anim_type;
 				
-				sprites[mor].z = z;
-				sprites[mor].lifespan = -1;
+				sprites[slot].z = z;
+				sprites[slot].lifespan = -1;
 				
-				sprites[mor].red_on = false;
+				sprites[slot].red_on = false;
 				
-				sprites[mor].trans_matrix = new Sce.PlayStation.Core.Matrix4(1,0,0,0,0,1,0,0,0,0,1,0,0,0,0,1);
+				sprites[slot].trans_matrix = new Sce.PlayStation.Core.Matrix4(1,0,0,0,0,1,0,0,0,0,1,0,0,0,0,1);
 				
-				sprites[mor].last_scale = scale;
-				sprites[mor].last_rotation = 0;
+				sprites[slot].last_scale = scale;
+				sprites[slot].last_rotation = 0;
 				
-				if(sprites[mor].sprite_uv != null)
+				if(sprites[slot].sprite_uv != null)
 				{
-					sprites[mor].sprite_uv = null;
+					sprites[slot].sprite_uv = null;
 				}
 
-				if(sprites[mor].sprite_tile != null)
+				if(sprites[slot].sprite_tile != null)
 				{
-					sprites[mor].sprite_tile = null;
+					sprites[slot].sprite_tile = null;
 				}
 
 				// A fresh SpriteUV is made for each Add, so a reused slot never carries over the
 				// previous sprite's UV, scale or colour.
-				sprites[mor].sprite_uv = new SpriteUV();
+				sprites[slot].sprite_uv = new SpriteUV();
 				
-				sprites[mor].sprite_uv.TextureInfo = texture_info[graphic];
+				sprites[slot].sprite_uv.TextureInfo = texture_info[graphic];
 				
-				sprites[mor].sprite_uv.Color = new Sce.PlayStation.Core.Vector4(sprites[mor].r, sprites[mor].g, sprites[mor].b, sprites[mor].a);
+				sprites[slot].sprite_uv.Color = new Sce.PlayStation.Core.Vector4(sprites[slot].r, sprites[slot].g, sprites[slot].b, sprites[slot].a);
 				
 				// Quad size is the frame size scaled to the screen and by the sprite's scale, so
 				// an animated sheet shows one frame's worth of area rather than the whole sheet.
-				sprites[mor].sprite_uv.Quad.S = new Sce.PlayStation.Core.Vector2( (sprite_info[graphic].draw_width * x_scaler) * scale , (sprite_info[graphic].draw_height * scale) * y_scaler );
+				sprites[slot].sprite_uv.Quad.S = new Sce.PlayStation.Core.Vector2( (sprite_info[graphic].draw_width * x_scaler) * scale , (sprite_info[graphic].draw_height * scale) * y_scaler );
 						
 				// The quad is centred before it is placed, so x and y name the sprite's centre,
 				// not its corner.
-				sprites[mor].sprite_uv.CenterSprite();	
+				sprites[slot].sprite_uv.CenterSprite();	
 				
-				sprites[mor].sprite_uv.Position = new Sce.PlayStation.Core.Vector2(x, y);
+				sprites[slot].sprite_uv.Position = new Sce.PlayStation.Core.Vector2(x, y);
 
-				scene.AddChild(sprites[mor].sprite_uv);
+				scene.AddChild(sprites[slot].sprite_uv);
 			}
 			else
 			{
@@ -1813,7 +1813,7 @@ namespace First
 			
 			// The return value is -1 when all MAX_SPRITES slots are in use. Every per-sprite
 			// method here accepts that -1 as a handle and returns without acting.
-			return(mor);
+			return(slot);
 		}
 		
 		public void Kill(int num)

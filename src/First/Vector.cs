@@ -12,7 +12,7 @@ namespace First
 		/// </summary>
 		protected static int		_number_of_vectors;	
 
-		private Special_Case_Event_Handler ai;
+		private Special_Case_Event_Handler special_case_handler;
 		
 		public Vector(int x, int y)
 		{
@@ -155,30 +155,30 @@ namespace First
 
 		public event Special_Case_Event_Handler Special_Case {
 				add{
-					Special_Case_Event_Handler aiLocal;
-					Special_Case_Event_Handler aiNew;
+					Special_Case_Event_Handler old_handler;
+					Special_Case_Event_Handler new_handler;
 					
 					// Retries until no other thread has replaced the handler list between the read
 					// and the swap.
 					do{
-						aiLocal = ai;
-						aiNew = (Special_Case_Event_Handler) System.Delegate.Combine (aiLocal, value);		
-					}while(aiLocal != System.Threading.Interlocked.CompareExchange (ref ai, aiNew, aiLocal));  
+						old_handler = special_case_handler;
+						new_handler = (Special_Case_Event_Handler) System.Delegate.Combine (old_handler, value);		
+					}while(old_handler != System.Threading.Interlocked.CompareExchange (ref special_case_handler, new_handler, old_handler));  
 				}
 				remove{
-					Special_Case_Event_Handler aiLocal;
-					Special_Case_Event_Handler aiNew;
+					Special_Case_Event_Handler old_handler;
+					Special_Case_Event_Handler new_handler;
 					
 					do{
-						aiLocal = ai;
-						aiNew = (Special_Case_Event_Handler) System.Delegate.Remove (aiLocal, value);		
-					}while(aiLocal != System.Threading.Interlocked.CompareExchange (ref ai, aiNew, aiLocal));  
+						old_handler = special_case_handler;
+						new_handler = (Special_Case_Event_Handler) System.Delegate.Remove (old_handler, value);		
+					}while(old_handler != System.Threading.Interlocked.CompareExchange (ref special_case_handler, new_handler, old_handler));  
 				}
 			}
 			
 		public virtual void OnSpecial_Case(System.EventArgs e)
 		{
-			if(ai != null) ai(this, e);
+			if(special_case_handler != null) special_case_handler(this, e);
 		}
 
 

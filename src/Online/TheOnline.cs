@@ -52,7 +52,7 @@ namespace Online
 			m_worker.Term();
 		}
 
-		public string serverPrefix { get{ return m_severPrefix; } set{ m_severPrefix = value; } }
+		public string serverPrefix { get{ return m_serverPrefix; } set{ m_serverPrefix = value; } }
 		public string deviceID { get{ return m_deviceID; } }
 		public int maxRetries { get{ return m_maxRetries; } set{ m_maxRetries = value; } }
 		public float retryPause{ get{ return m_retryPause; } set{ m_retryPause = value; } }
@@ -135,7 +135,7 @@ namespace Online
 			m_lastError = Errors.OK;
 		}
 
-		private string m_severPrefix;
+		private string m_serverPrefix;
 		private string m_deviceID = String.Empty;
 		private bool m_banned = false;
 		private bool m_opened = false;
@@ -155,7 +155,7 @@ namespace Online
 		private readonly SingleThreadWorker m_worker = new SingleThreadWorker();
 
 		// SignIn object
-		GetNewDeviceID m_getNodeDeviceID = null;
+		GetNewDeviceID m_getNewDeviceID = null;
 		SignIn m_signIn = null;
 
 		TheOnline()
@@ -190,11 +190,11 @@ namespace Online
 		/// </summary>
 		private void fetch_deviceid( )
 		{
-			if( m_getNodeDeviceID == null )
+			if( m_getNewDeviceID == null )
 			{
-				m_getNodeDeviceID = new GetNewDeviceID();
-				m_getNodeDeviceID.OnCompleteEvent += new EventHandler( SaveDeviceID );
-				m_getNodeDeviceID.process();
+				m_getNewDeviceID = new GetNewDeviceID();
+				m_getNewDeviceID.OnCompleteEvent += new EventHandler( SaveDeviceID );
+				m_getNewDeviceID.process();
 			}
 		}
 		/// <summary>
@@ -215,7 +215,7 @@ namespace Online
 				instance.resetError();
 			}
 
-			instance.m_getNodeDeviceID = null;	// let go of transaction
+			instance.m_getNewDeviceID = null;	// let go of transaction
 		}
 
 		/// <summary>

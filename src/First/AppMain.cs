@@ -71,8 +71,6 @@ namespace First
     	public static void Initialise()
     	{
             Console.WriteLine("About to create graphics context");
-            // Joypad.Init below is passed the same 1196 x 720 as literals. Keep the two in step if
-            // the size changes.
             width = 1196;
             height = 720;
             graphics = new GraphicsContext();
@@ -87,7 +85,7 @@ namespace First
     		fonts.Init(graphics, sony.x_scaler, sony.y_scaler, sony);
     		Console.WriteLine("fonts load has completed");
             sprites.Blit ();
-    		Joypad.Init(1196, 720);
+    		Joypad.Init(width, height);
     		Console.WriteLine("joypad initialised");
             sprites.Blit ();
     		sounds.Init();

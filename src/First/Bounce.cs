@@ -451,7 +451,7 @@ namespace First
             v.vx *= v.time;
             v.vy *= v.time;
             // The ball's type selects its gravity entry.
-            v.vy += (float)v.time * gravities[g];
+            v.vy += v.time * gravities[g];
             v.p1.X = v.p0.X + v.vx;
             v.p1.Y = v.p0.Y + v.vy;
             v.len = (float)Math.Sqrt(v.vx * v.vx + v.vy * v.vy);

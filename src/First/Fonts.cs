@@ -356,8 +356,8 @@ namespace First
 			letters[this_ptr].type		=	0;
 			letters[this_ptr].font		=	font;
         
-			letters[this_ptr].width		=	(float)FontManager.Get_Letter_Size(font,letter).X;
-			letters[this_ptr].height	=	(float)FontManager.Get_Letter_Size(font,letter).Y;
+			letters[this_ptr].width		=	FontManager.Get_Letter_Size(font,letter).X;
+			letters[this_ptr].height	=	FontManager.Get_Letter_Size(font,letter).Y;
 
        	letters[this_ptr].special	=	special;
 

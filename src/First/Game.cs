@@ -1415,7 +1415,7 @@ namespace First
 					// Frame starts at time + MESSAGE_HOLD (160). The popup stays fully visible
 					// until frame 10, then fades linearly: frame 5 gives alpha 0.5, about 127.
 					float percent = (float) item.frame / POPUP_DURATION;
-					uint flash = (uint)((float)percent * 255) << 24;
+					uint flash = (uint)(percent * 255) << 24;
 					
 					if(item.frame > POPUP_DURATION) {
 						percent = 1;

@@ -2324,21 +2324,21 @@ namespace First
 				if ( AppMain.Zone_Status(currently_selected_level) == 0 )
 				{
 					fonts.Add(2, "#UNDER_CONSTRUCTION#", ty_off, 545, 1, 0, 0xFFF4BEBE);
-					sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, (int)SX(21), (600 + SY(station_y[currently_selected_level])), 0 ), 0xFF000000 );
+					sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, SX(21), (600 + SY(station_y[currently_selected_level])), 0 ), 0xFF000000 );
 				}
 				else
 				{
 					fonts.Add(2, level_names[currently_selected_level], ty_off, 545, 1, 0, 0xFFF4BEBE);
 					Add_Button( Sony.SPRITE_SMALL_BUTTON, Sony.SPRITE_SMALL_BUTTON_PRESSED, Sony.SPRITE_SMALL_BUTTON_ON, 
-								(int)SX(73), 668, 360, 100, BUTTONS.GO,
+								SX(73), 668, 360, 100, BUTTONS.GO,
 								0xFFF4BEBE, 2, "#PLAY#", 1.0f );
 					if ( AppMain.Zone_Status(currently_selected_level) == 1 )
 					{
-						sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, (int)SX(21), (600 + SY(station_y[currently_selected_level])), 0 ), 0xFF777777 );
+						sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, SX(21), (600 + SY(station_y[currently_selected_level])), 0 ), 0xFF777777 );
 					}
 					else
 					{
-						sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, (int)SX(21), (600 + SY(station_y[currently_selected_level])), 0 ), 0xFFFFFFFF );
+						sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, SX(21), (600 + SY(station_y[currently_selected_level])), 0 ), 0xFFFFFFFF );
 					}
 				}
 
@@ -2374,8 +2374,8 @@ namespace First
 					total += 2;
 				}
 
-				fonts.Add(2, "#SELECT_POWER_STATION#", (int)SX(69.5f), 20, 1, 0, 0xFFFFFFFF);
-				fonts.Add(2, "#ATMOSPHERE# " + total + "%", (int)SX(75  ), 80, 1, 0, 0xFFF4BEBE);
+				fonts.Add(2, "#SELECT_POWER_STATION#", SX(69.5f), 20, 1, 0, 0xFFFFFFFF);
+				fonts.Add(2, "#ATMOSPHERE# " + total + "%", SX(75  ), 80, 1, 0, 0xFFF4BEBE);
 				for ( int i = 0; i < 12; i++ )
 				{
 					// Station hit areas map zone i to button value LEVEL_0+i, the range Update's level
@@ -2431,22 +2431,22 @@ namespace First
 					{
 						if ( Scores.Get_Tutorial(currently_selected_level) == -1 )
 						{
-							fonts.Add(3, "#GUIDANCE##OFF#", (int)SX(61.3f), (int)SY(76.5f), 1, 0, 0xAAFFFFFF);
+							fonts.Add(3, "#GUIDANCE##OFF#", SX(61.3f), SY(76.5f), 1, 0, 0xAAFFFFFF);
 						}
 						else
 						{
-							fonts.Add(3, "#GUIDANCE##ON#", (int)SX(61.3f), (int)SY(76.5f), 1, 0, 0xFFFFFFFF);
+							fonts.Add(3, "#GUIDANCE##ON#", SX(61.3f), SY(76.5f), 1, 0, 0xFFFFFFFF);
 						}
 					}
 					else
 					{
 						if ( Scores.Get_Tutorial(currently_selected_level) == -1 )
 						{
-							fonts.Add(3, "#GUIDANCE#:#OFF#", (int)SX(61.3f), (int)SY(76.5f), 1, 0, 0xAAFFFFFF);
+							fonts.Add(3, "#GUIDANCE#:#OFF#", SX(61.3f), SY(76.5f), 1, 0, 0xAAFFFFFF);
 						}
 						else
 						{
-							fonts.Add(3, "#GUIDANCE#:#ON#", (int)SX(61.3f), (int)SY(76.5f), 1, 0, 0xFFFFFFFF);
+							fonts.Add(3, "#GUIDANCE#:#ON#", SX(61.3f), SY(76.5f), 1, 0, 0xFFFFFFFF);
 						}
 					}
 				}
@@ -2516,7 +2516,7 @@ namespace First
 			Add_Button(  Sony.SPRITE_ARROW_RIGHT, Sony.SPRITE_ARROW_RIGHT_PRESSED, Sony.SPRITE_ARROW_RIGHT_ON, 
 						SX(50), 220, SX(60), (int)(Scores.SCORE_TEX_HEIGHT*3.5f), BUTTONS.GLOBAL, 0xFFFFFFFF, 0.0f );
 
-			sony.Add ( Sony.SPRITE_SCORE_SEPARATOR, SX(50), (float)((top)-Scores.SCORE_TEX_HEIGHT*0.85f), 0 );
+			sony.Add ( Sony.SPRITE_SCORE_SEPARATOR, SX(50), (top)-Scores.SCORE_TEX_HEIGHT*0.85f, 0 );
 			
 			sony.Colour(sony.Add ( Sony.SPRITE_STATION_ZOOM_ON_01 + currently_selected_level*6, SX(26), 220+SY(station_y[currently_selected_level])*0.65f, 0, 0.65f ), 0xFFFFFFFF );
 			sony.Add ( Sony.SPRITE_SCORE_SEPARATOR, SX(50), (float)((top)+rows*Scores.SCORE_TEX_HEIGHT-12), 0 );
@@ -2663,7 +2663,7 @@ namespace First
 			// On the language options screen they are recoloured to match the chosen language.
 			uint[] c =  { 0xFF67FE00, 0xFFFF66FF, 0xFFFFFF66, 0xFF3366FF, 0xFF00FFFF, 0xFFFF27AF };
 			random_lightning1 = sony.Add ( Sony.SPRITE_SIDE_LIGHTNING, SX(7.2f), SY(58), 0 );
-			random_lightning2 = sony.Set_Rotation( sony.Add ( Sony.SPRITE_SIDE_LIGHTNING, SX(93.3f), SY(45.9f), 0 ), (float)((float)180*FMath.DegToRad) );
+			random_lightning2 = sony.Set_Rotation( sony.Add ( Sony.SPRITE_SIDE_LIGHTNING, SX(93.3f), SY(45.9f), 0 ), 180*FMath.DegToRad );
 			
 			sony.Colour(random_lightning1, c[random.Next(6)]);
 			sony.Colour(random_lightning2, c[random.Next(6)]);
@@ -2721,7 +2721,7 @@ namespace First
 					buttons[i].active = true;
 					if ( up != -1 )	// will be -1 if it doesn't need a sprite
 					{
-						buttons[i].sprite = sony.Add(up, (float)x, (float)y, 0);
+						buttons[i].sprite = sony.Add(up, x, y, 0);
 					}
 					// Sprites 3 and 22 are drawn at double size. The other overloads follow the
 					// same rule.
@@ -2752,7 +2752,7 @@ namespace First
 					{
 						// The scale passed here applies to the sprite, and the 2x rule above is
 						// applied on top of it.
-						buttons[i].sprite = sony.Add(up, (float)x, (float)y, 0, scale);
+						buttons[i].sprite = sony.Add(up, x, y, 0, scale);
 					}
 					if ( up == 3 || up == 22 )
 					{
@@ -2786,7 +2786,7 @@ namespace First
 					buttons[i].active = true;
 					if ( up != -1 )	// will be -1 if it doesn't need a sprite
 					{
-						buttons[i].sprite = sony.Add(up, (float)x, (float)y, 0);
+						buttons[i].sprite = sony.Add(up, x, y, 0);
 					}
 					if ( up == 3 || up == 22 )
 					{

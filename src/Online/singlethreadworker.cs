@@ -127,8 +127,7 @@ namespace Online
                     if( delayed.Key.futureTime > now )
                         break;
 
-                    Transaction transaction = delayed.Value;                    
-                    m_issued = transaction;      
+                    m_issued = delayed.Value;
                     m_issued.issue();
                     // Removing the entry while enumerating would break the iterator, so the loop
                     // exits immediately afterwards.

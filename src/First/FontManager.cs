@@ -48,48 +48,48 @@ namespace First
 			Font system_font = new Font (FontAlias.System, 10, FontStyle.Regular);
 			JFontMap system_font_map = new JFontMap (system_font, initial_texture_size);
 
-			Font arial_title_font;
-			Font arial_title_font_2;
-			JFontMap arial_title_map;
-			Font tthz_message_font;
-			Font tthz_message_font_2;
-			JFontMap tthz_message_map;
-			Font tthz_message_font_3;
-			JFontMap tthz_message_map_2;
+			Font title_font;
+			Font title_font_2;
+			JFontMap title_map;
+			Font message_font;
+			Font message_font_2;
+			JFontMap message_map;
+			Font small_message_font;
+			JFontMap small_message_map;
 			try {
-				arial_title_font = new Font("/Application/resources/AGENCYB.TTF", 75, FontStyle.Regular);
+				title_font = new Font("/Application/resources/AGENCYB.TTF", 75, FontStyle.Regular);
 				// Each map is built from a second Font instance, separate from the one kept in
 				// font_list.
-				arial_title_font_2 = new Font("/Application/resources/AGENCYB.TTF", 75, FontStyle.Regular);
-				arial_title_map = new JFontMap (arial_title_font_2, initial_texture_size);
+				title_font_2 = new Font("/Application/resources/AGENCYB.TTF", 75, FontStyle.Regular);
+				title_map = new JFontMap (title_font_2, initial_texture_size);
 				
-				tthz_message_font = new Font("/Application/resources/AGENCYR.TTF", 60, FontStyle.Regular);
-				tthz_message_font_2 = new Font("/Application/resources/AGENCYR.TTF", 60, FontStyle.Regular);
-				tthz_message_map = new JFontMap (tthz_message_font_2, initial_texture_size);
+				message_font = new Font("/Application/resources/AGENCYR.TTF", 60, FontStyle.Regular);
+				message_font_2 = new Font("/Application/resources/AGENCYR.TTF", 60, FontStyle.Regular);
+				message_map = new JFontMap (message_font_2, initial_texture_size);
 				
-				tthz_message_font_3 = new Font("/Application/resources/AGENCYR.TTF", 45, FontStyle.Regular);
-				tthz_message_map_2 = new JFontMap (tthz_message_font_3, initial_texture_size);
+				small_message_font = new Font("/Application/resources/AGENCYR.TTF", 45, FontStyle.Regular);
+				small_message_map = new JFontMap (small_message_font, initial_texture_size);
 			}
 			catch {
-				arial_title_font = new Font (FontAlias.System, 75, FontStyle.Bold);
-				arial_title_font_2 = new Font (FontAlias.System, 75, FontStyle.Bold);
-				arial_title_map = new JFontMap (arial_title_font_2, initial_texture_size);
+				title_font = new Font (FontAlias.System, 75, FontStyle.Bold);
+				title_font_2 = new Font (FontAlias.System, 75, FontStyle.Bold);
+				title_map = new JFontMap (title_font_2, initial_texture_size);
 
-				tthz_message_font = new Font (FontAlias.System, 60, FontStyle.Regular);
-				tthz_message_font_2 = new Font (FontAlias.System, 60, FontStyle.Regular);
-				tthz_message_map = new JFontMap (tthz_message_font_2, initial_texture_size);
+				message_font = new Font (FontAlias.System, 60, FontStyle.Regular);
+				message_font_2 = new Font (FontAlias.System, 60, FontStyle.Regular);
+				message_map = new JFontMap (message_font_2, initial_texture_size);
 				
-				tthz_message_font_3 = new Font (FontAlias.System, 45, FontStyle.Regular);
-				tthz_message_map_2 = new JFontMap (tthz_message_font_3, initial_texture_size);
+				small_message_font = new Font (FontAlias.System, 45, FontStyle.Regular);
+				small_message_map = new JFontMap (small_message_font, initial_texture_size);
 			}
 			font_list.Add(system_font);
-			font_list.Add (arial_title_font);
-			font_list.Add (tthz_message_font);
-			font_list.Add (tthz_message_font_3);
+			font_list.Add (title_font);
+			font_list.Add (message_font);
+			font_list.Add (small_message_font);
 			map_list.Add (system_font_map);
-			map_list.Add (arial_title_map);
-			map_list.Add (tthz_message_map);
-			map_list.Add (tthz_message_map_2);
+			map_list.Add (title_map);
+			map_list.Add (message_map);
+			map_list.Add (small_message_map);
 		}
 
 

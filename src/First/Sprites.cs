@@ -225,8 +225,8 @@ namespace First
             rect_screen = graphics.Screen.Rectangle;
             // Worked example: on a 960x544 screen x_scaler is 960/1196, about 0.80, and y_scaler
             // is 544/720, about 0.76.
-            x_scaler = (float)rect_screen.Width / (float)DESIRED_WIDTH;
-            y_scaler = (float)rect_screen.Height / (float)DESIRED_HEIGHT;
+            x_scaler = (float)rect_screen.Width / DESIRED_WIDTH;
+            y_scaler = (float)rect_screen.Height / DESIRED_HEIGHT;
 
             textures[SPRITE_TEST] = new Texture2D("/Application/resources/station001_closeup_complete.png", false);
             textures[SPRITE_LOADING] = new Texture2D("/Application/resources/loading.png", false);
@@ -351,13 +351,13 @@ namespace First
                     texcoords[1] = (float)row / (float)temp_frames_per_column;
 
                     texcoords[2] = (float)col / (float)frames_per_row;
-                    texcoords[3] = (float)((float)row + 1) / (float)temp_frames_per_column;
+                    texcoords[3] = ((float)row + 1) / (float)temp_frames_per_column;
 
-                    texcoords[4] = (float)((float)col + 1) / (float)frames_per_row;
+                    texcoords[4] = ((float)col + 1) / (float)frames_per_row;
                     texcoords[5] = (float)row / (float)temp_frames_per_column;
 
-                    texcoords[6] = (float)((float)col + 1) / (float)frames_per_row;
-                    texcoords[7] = (float)((float)row + 1) / (float)temp_frames_per_column;
+                    texcoords[6] = ((float)col + 1) / (float)frames_per_row;
+                    texcoords[7] = ((float)row + 1) / (float)temp_frames_per_column;
 
                     vertex_buffer.SetVertices(1, texcoords);
                 }
@@ -472,10 +472,10 @@ namespace First
                     Rotate_Point(ref tr_x, ref tr_y, final_x, final_y, sprites[a].rotation);
                 }
 
-                vertices[0] = tl_x2; vertices[1] = tl_y2; vertices[2] = (float)sprites[a].z;
-                vertices[3] = bl_x; vertices[4] = bl_y; vertices[5] = (float)sprites[a].z;
-                vertices[6] = br_x; vertices[7] = br_y; vertices[8] = (float)sprites[a].z;
-                vertices[9] = tr_x; vertices[10] = tr_y; vertices[11] = (float)sprites[a].z;
+                vertices[0] = tl_x2; vertices[1] = tl_y2; vertices[2] = sprites[a].z;
+                vertices[3] = bl_x; vertices[4] = bl_y; vertices[5] = sprites[a].z;
+                vertices[6] = br_x; vertices[7] = br_y; vertices[8] = sprites[a].z;
+                vertices[9] = tr_x; vertices[10] = tr_y; vertices[11] = sprites[a].z;
 
                 // draw the image
                 vertex_buffer.SetVertices(0, vertices);
@@ -548,7 +548,7 @@ namespace First
         // Add a new sprite
         public int Add(int graphic, float x, float y, float z)
         {
-            return Add(1, (float)x, (float)y, z, graphic, sprite_info[graphic].anim_type, sprite_info[graphic].anim_amount,
+            return Add(1, x, y, z, graphic, sprite_info[graphic].anim_type, sprite_info[graphic].anim_amount,
                 sprite_info[graphic].anim_max, 0xFFFFFFFF);
         }
 

@@ -30,7 +30,7 @@ namespace First
 
 		/*
 		================================================================
-		Initialisation and retreivals
+		Initialisation and retrievals
 		================================================================
 		*/
 		private static bool already_initialised = false;

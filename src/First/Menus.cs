@@ -299,7 +299,7 @@ namespace First
 							current_state = STATES.PLAY;
 							System.Console.WriteLine("starting zone " + Zone.current_zone);
 							// Game tracks 1..4 cycle by zone, e.g. zone 5 plays track 2.
-							sounds.Music_Load(1+Zone.current_zone%4);
+							sounds.Music_Load(Sounds.TUNE_1+Zone.current_zone%4);
 							music_off = false;
 							trigger_menu_music = 0;
 						}
@@ -363,7 +363,7 @@ namespace First
 					{
 						sony.Create(Sony.SPRITE_SCREEN, "screen_game.png");
 						current_state = STATES.PLAY;
-						sounds.Music_Load(1+Zone.current_zone%4);
+						sounds.Music_Load(Sounds.TUNE_1+Zone.current_zone%4);
 						music_off = false;
 						trigger_menu_music = 0;
 					}
@@ -441,7 +441,7 @@ namespace First
 					if ( pressed == BUTTONS.START )
 					{
 						sony.Create(Sony.SPRITE_SCREEN, "screen_game.png");
-						sounds.Music_Load(1+Zone.current_zone%4);
+						sounds.Music_Load(Sounds.TUNE_1+Zone.current_zone%4);
 						current_state = STATES.PLAY;
 					}
 				}
@@ -478,7 +478,7 @@ namespace First
 						sony.Create(Sony.SPRITE_SCREEN, "screen_game.png");
 						current_state = STATES.PLAY;
 						Zone.current_zone = currently_selected_level;
-						sounds.Music_Load(1+Zone.current_zone%4);
+						sounds.Music_Load(Sounds.TUNE_1+Zone.current_zone%4);
 						sounds.Play(Sounds.SOUND_BUTTON_ACTION, 120, 0);
 						music_off = false;
 						trigger_menu_music = 0;

@@ -1632,7 +1632,7 @@ namespace First
 			int node = 0;
 			float extra = (float)random.NextDouble();
 			Game_Object item = new Game_Object();
-			int frees = 12;
+			int draws_left = 12;
 			item.type = type;
 			item.offset = -1;
 			item.boost = 1;
@@ -1750,14 +1750,14 @@ namespace First
 				next_bedlam_wheel++;
 				
 				COLOURS new_colour = colour;
-				frees = 50;
+				draws_left = 50;
 				if(type == OBJECT_TYPE.BEDLAM1_WHEEL) {
 					// Up to 50 draws for a colour different from the triggering one. Only the
 					// first bedlam type recolours; the others keep the given colour.
 					do {
-						frees--;
+						draws_left--;
 						new_colour = (COLOURS)(random.Next(6) + 1);
-					} while(new_colour == colour && frees > 0);
+					} while(new_colour == colour && draws_left > 0);
 				}
 				colour = new_colour;
 				

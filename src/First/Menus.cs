@@ -778,48 +778,48 @@ namespace First
 
 						if ( Scores.language == (int)LANGUAGE.FRANCE )
 						{
-							fonts.Centre(1, Translation.Get_Menu_Name(1), 12, 1, 0, 0xFFFFDAD9);
+							fonts.Centre(1, Translation.Get_Menu_Name((int)LANGUAGE.FRANCE), 12, 1, 0, 0xFFFFDAD9);
 						}
 
 						if ( Scores.language == (int)LANGUAGE.UK )
 						{
-							fonts.Centre(1, Translation.Get_Menu_Name(0), 12, 1, 0, 0xFFFFDAD9);
+							fonts.Centre(1, Translation.Get_Menu_Name((int)LANGUAGE.UK), 12, 1, 0, 0xFFFFDAD9);
 						}
 
 						if ( Scores.language == (int)LANGUAGE.GERMANY )
 						{
-							fonts.Centre(1, Translation.Get_Menu_Name(3), 12, 1, 0, 0xFFFFDAD9);
+							fonts.Centre(1, Translation.Get_Menu_Name((int)LANGUAGE.GERMANY), 12, 1, 0, 0xFFFFDAD9);
 						}
 
 						if ( Scores.language == (int)LANGUAGE.ITALY )
 						{
-							fonts.Centre(1, Translation.Get_Menu_Name(2), 12, 1, 0, 0xFFFFDAD9);
+							fonts.Centre(1, Translation.Get_Menu_Name((int)LANGUAGE.ITALY), 12, 1, 0, 0xFFFFDAD9);
 						}
 
 						if ( Scores.language == (int)LANGUAGE.SPAIN )
 						{
-							fonts.Centre(1, Translation.Get_Menu_Name(4), 12, 1, 0, 0xFFFFDAD9);
+							fonts.Centre(1, Translation.Get_Menu_Name((int)LANGUAGE.SPAIN), 12, 1, 0, 0xFFFFDAD9);
 						}
 
 						Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 									SX(50), 200, 600, 80, BUTTONS.UK, 
-									0xFFF4BEBE, 2, Translation.Get_Menu_Name(0), 
+									0xFFF4BEBE, 2, Translation.Get_Menu_Name((int)LANGUAGE.UK), 
 									1.0f );
 						Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 									SX(50), 310, 600, 80, BUTTONS.ITALY, 
-									0xFFF4BEBE, 2, Translation.Get_Menu_Name(2),
+									0xFFF4BEBE, 2, Translation.Get_Menu_Name((int)LANGUAGE.ITALY),
 									1.0f );
 						Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 									SX(50), 420, 600, 80, BUTTONS.GERMANY, 
-									0xFFF4BEBE, 2, Translation.Get_Menu_Name(3), 
+									0xFFF4BEBE, 2, Translation.Get_Menu_Name((int)LANGUAGE.GERMANY), 
 									1.0f );
 						Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 									SX(50), 530, 600, 80, BUTTONS.SPAIN, 
-									0xFFF4BEBE, 2, Translation.Get_Menu_Name(4), 
+									0xFFF4BEBE, 2, Translation.Get_Menu_Name((int)LANGUAGE.SPAIN), 
 									1.0f );
 						Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 									SX(50), 640, 600, 80, BUTTONS.FRANCE, 
-									0xFFF4BEBE, 2, Translation.Get_Menu_Name(1), 
+									0xFFF4BEBE, 2, Translation.Get_Menu_Name((int)LANGUAGE.FRANCE), 
 									1.0f );
 
 						Add_Button(  Sony.SPRITE_BACK_BUTTON, Sony.SPRITE_BACK_BUTTON_PRESSED, Sony.SPRITE_BACK_BUTTON_ON, 
@@ -1872,19 +1872,19 @@ namespace First
 
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 200, 600, 85, BUTTONS.UK,
-							0xFFF4BEBE, 2, Translation.Get_Menu_Name(0), 1.0f );
+							0xFFF4BEBE, 2, Translation.Get_Menu_Name((int)LANGUAGE.UK), 1.0f );
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 310, 600, 85, BUTTONS.ITALY,
-							0xFFF4BEBE, 2, Translation.Get_Menu_Name(2), 1.0f );
+							0xFFF4BEBE, 2, Translation.Get_Menu_Name((int)LANGUAGE.ITALY), 1.0f );
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 420, 600, 85, BUTTONS.GERMANY,
-							0xFFF4BEBE, 2, Translation.Get_Menu_Name(3), 1.0f );
+							0xFFF4BEBE, 2, Translation.Get_Menu_Name((int)LANGUAGE.GERMANY), 1.0f );
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 530, 600, 85, BUTTONS.SPAIN,
-							0xFFF4BEBE, 2, Translation.Get_Menu_Name(4), 1.0f );
+							0xFFF4BEBE, 2, Translation.Get_Menu_Name((int)LANGUAGE.SPAIN), 1.0f );
 				Add_Button( Sony.SPRITE_BUTTON_UP, Sony.SPRITE_BUTTON_DOWN, Sony.SPRITE_BUTTON_ON, 
 							SX(50), 640, 600, 85, BUTTONS.FRANCE,
-							0xFFF4BEBE, 2, Translation.Get_Menu_Name(1), 1.0f );
+							0xFFF4BEBE, 2, Translation.Get_Menu_Name((int)LANGUAGE.FRANCE), 1.0f );
 
 				if ( current_state != STATES.LANGUAGE )
 				{
